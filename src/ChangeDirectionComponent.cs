@@ -1,0 +1,22 @@
+namespace DORLAVIA
+{
+    /// <summary>
+    /// Direction changer that holds a fixed Y angle and an X angle range; it starts inactive.
+    /// </summary>
+    public class ChangeDirectionComponent
+    {
+        public float AngleY;
+        public float AngleMinX;
+        public float AngleMaxX;
+
+        public bool IsActivated;
+
+        public ChangeDirectionComponent(float angleY, float angleMinX, float angleMaxX)
+        {
+            AngleY = angleY;
+            AngleMinX = angleMinX;
+            AngleMaxX = angleMaxX;
+            IsActivated = false;
+        }
+    }
+}
