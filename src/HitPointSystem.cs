@@ -102,7 +102,7 @@ namespace DORLAVIA
         /// </summary>
         public void UpdateSprite(int objID, HitPointComponent hpComp)
         {
-            SpriteMask spriteHp = hpComp.SpriteHp;
+            SpriteHitPointData spriteHp = hpComp.SpriteHp;
             if (spriteHp == null) return;
             SpriteRenderer renderer = hpComp.Renderer;
             if (renderer == null) return;

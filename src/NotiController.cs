@@ -65,7 +65,7 @@ namespace DORLAVIA
 
             int delay = 0;
             // In test mode the delay is always 0, which takes priority over the configured delay.
-            if (config.Type == TimeDefine.TimeDelay || config.isTest)
+            if (config.Type == ScheduleType.TimeDelay || config.isTest)
             {
                 delay = config.TimeDelay;
                 if(config.isTest)

@@ -577,8 +577,8 @@ namespace DORLAVIA
             group.OnNewObstacle(id);
             UpdateObstacle(obj, objHitPoint, objLaserV, objLaserH,objExploseA, data.Row, data.Col);
             
-            Vector3 size = TransformHelper.GetSizeGridsFit(m_GridSize, typeData.Width, typeData.Height, m_Space);
-            Systems.IdleEffect.UpdateSize(id,size);
+            Vector3 idleSize = TransformHelper.GetSizeGridsFit(m_GridSize, typeData.Width, typeData.Height, m_Space);
+            Systems.IdleEffect.UpdateSize(id,idleSize);
         }
 
         private void CheckObstaclOutside(int objID)

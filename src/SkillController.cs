@@ -1,4 +1,4 @@
-using Components;
+using static DORLAVIA.Components;
 using DG.Tweening;
 using UnityEngine;
 

@@ -10,7 +10,7 @@ namespace DORLAVIA
         /// map grows with every new value.
         /// </summary>
         static Dictionary<int, string> s_MapNumber = new Dictionary<int, string>();
-        public static string GetNumber(int number)
+        public static string GetNumber(this int number)
         {
             if (!s_MapNumber.ContainsKey(number))
             {

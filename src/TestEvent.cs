@@ -28,7 +28,7 @@ namespace DORLAVIA
                     break;
                 case GameEvent.SHOP:
                     {
-                        this.LogMultiParam(gameEvent, sender, param);
+                        this.LogMultiParam(gameEvent, sender, param[0]);
                     }
                     break;
                 default:
@@ -55,8 +55,6 @@ namespace DORLAVIA
             Debug.Log("Event: " + gameEvent, (GameObject)sender);
             Debug.Log("Params: ");
 
-            // For SHOP the whole params array is passed in, so this cast to List<object> fails
-            // unless the params array itself is that list.
             List<object> listParam = (List<object>)param;
 
             for (int i = 0; i < listParam.Count; i++)

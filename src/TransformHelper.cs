@@ -2,13 +2,13 @@ using UnityEngine;
 
 namespace DORLAVIA
 {
-    public class TransformHelper
+    public static class TransformHelper
     {
         /// <summary>
         /// The result is local to rectT's parent, not to rectT itself. The Vector2 is widened with
         /// z set to 0.
         /// </summary>
-        public static Vector3 WorldToCanvasPos(RectTransform rectT, Camera camera, Vector3 worldPos)
+        public static Vector3 WorldToCanvasPos(this RectTransform rectT, Camera camera, Vector3 worldPos)
         {
             Vector2 localPos;
 

@@ -1,0 +1,22 @@
+using System;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            GameHost host = GameHost.Create();
+            host.Frames(1);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (!host.Execute(line))
+                {
+                    return;
+                }
+            }
+            host.Quit();
+        }
+    }
+}

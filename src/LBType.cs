@@ -1,0 +1,8 @@
+namespace DORLAVIA
+{
+    public enum LBType
+    {
+        World,
+        Friend
+    }
+}

@@ -1,0 +1,9 @@
+namespace DORLAVIA
+{
+    public enum PatternDifficult
+    {
+        Easy,
+        Medium,
+        Hard
+    }
+}

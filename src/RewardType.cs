@@ -1,0 +1,10 @@
+namespace DORLAVIA
+{
+    public enum RewardType
+    {
+        Ruby,
+        Lightning,
+        AddBall,
+        Undo
+    }
+}

@@ -1,0 +1,9 @@
+namespace Root
+{
+    public enum IapType
+    {
+        Consumable,
+        NonConsume,
+        Subscription
+    }
+}

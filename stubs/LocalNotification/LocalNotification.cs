@@ -1,0 +1,42 @@
+// Stand-in for the Android local notification plugin (global class LocalNotification): each scheduled notification
+// is printed and kept in Scheduled until ClearNotifications cancels them all.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class LocalNotification
+{
+    public class Notification
+    {
+        public int id;
+        public long delayMs;
+        public string title;
+        public string message;
+        public Color bgColor;
+        public bool sound;
+        public bool vibrate;
+        public bool lights;
+        public string smallIcon;
+        public string bigIcon;
+        public string soundName;
+        public string channel;
+    }
+
+    /// <summary>The notifications scheduled and not cancelled, for tests to read.</summary>
+    public static readonly List<Notification> Scheduled = new List<Notification>();
+
+    public static void SendNotification(int id, long delayMs, string title, string message, Color bgColor, bool sound = true, bool vibrate = true, bool lights = true, string smallIcon = "", string bigIcon = "", string soundName = null, string channel = "default")
+    {
+        Scheduled.Add(new Notification
+        {
+            id = id, delayMs = delayMs, title = title, message = message, bgColor = bgColor, sound = sound, vibrate = vibrate,
+            lights = lights, smallIcon = smallIcon, bigIcon = bigIcon, soundName = soundName, channel = channel
+        });
+        Debug.Log("Notification " + id + " in " + delayMs + " ms: " + title + ": " + message);
+    }
+
+    public static void ClearNotifications()
+    {
+        Scheduled.Clear();
+        Debug.Log("Notifications cleared");
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for Unity's UnityEvent and UnityEvent<T0>: Invoke calls every added listener in the order added.
+using System;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => AddDelegate(call);
+
+        public void RemoveListener(UnityAction call) => RemoveDelegate(call);
+
+        public void Invoke()
+        {
+            foreach (Delegate call in Snapshot())
+            {
+                ((UnityAction)call)();
+            }
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => AddDelegate(call);
+
+        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate call in Snapshot())
+            {
+                ((UnityAction<T0>)call)(arg0);
+            }
+        }
+    }
+}

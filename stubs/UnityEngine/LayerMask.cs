@@ -1,0 +1,12 @@
+// Stand-in for Unity's LayerMask: a bit set of layers (bit n = layer n), used as an int.
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        public int value { get; set; }
+
+        public static implicit operator int(LayerMask mask) => mask.value;
+
+        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Unity's SpriteDrawMode: how a SpriteRenderer fills its size.
+namespace UnityEngine
+{
+    public enum SpriteDrawMode
+    {
+        Simple = 0,
+        Sliced = 1,
+        Tiled = 2
+    }
+}

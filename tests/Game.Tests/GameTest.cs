@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Each test runs the game through the host's scene, with its saved data in a folder of its own.</summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        protected readonly List<string> Log = new List<string>();
+
+        protected GameTest()
+        {
+            Debug.Output = Log.Add;
+        }
+
+        protected GameHost StartHost(int frames = 1)
+        {
+            GameHost host = GameHost.Create(DataPath);
+            host.Frames(frames);
+            return host;
+        }
+
+        public void Dispose()
+        {
+            Debug.Output = Console.WriteLine;
+            if (Directory.Exists(DataPath))
+            {
+                Directory.Delete(DataPath, true);
+            }
+        }
+    }
+}
