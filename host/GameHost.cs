@@ -40,9 +40,9 @@ namespace Host
 
         public void Wait(float seconds) => Frames((int)Math.Round(seconds / FrameTime));
 
-        public void Pause(bool paused) => EngineLoop.Broadcast("OnApplicationPause", paused);
+        public void Pause(bool paused) => EngineLoop.ApplicationPause(paused);
 
-        public void Quit() => EngineLoop.Broadcast("OnApplicationQuit");
+        public void Quit() => EngineLoop.ApplicationQuit();
 
         /// <summary>The active object of that name, wherever it is in the scene.</summary>
         public static GameObject Find(string name) => GameObject.Find(name);
@@ -147,9 +147,10 @@ namespace Host
                     Quit();
                     return false;
                 case "click":
-                    if (!Click(words[1]))
+                    string target = string.Join(" ", words, 1, words.Length - 1);
+                    if (!Click(target))
                     {
-                        Console.WriteLine("Nothing to click: " + words[1]);
+                        Console.WriteLine("Nothing to click: " + target);
                     }
                     break;
                 case "touch":

@@ -165,12 +165,9 @@ namespace UnityEngine
             return result.ToArray();
         }
 
+        /// <summary>The object asked is always searched; a child only when it is active itself or inactive ones are wanted.</summary>
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> result)
         {
-            if (!includeInactive && !go.activeInHierarchy)
-            {
-                return;
-            }
             foreach (Component c in go.m_Components)
             {
                 if (c is T t)
@@ -180,7 +177,10 @@ namespace UnityEngine
             }
             foreach (Transform child in go.m_Transform.m_Children)
             {
-                Collect(child.gameObject, includeInactive, result);
+                if (includeInactive || child.gameObject.m_ActiveSelf)
+                {
+                    Collect(child.gameObject, includeInactive, result);
+                }
             }
         }
 

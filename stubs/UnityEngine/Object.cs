@@ -238,7 +238,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (engine || (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false))
+                    if (engine || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), false))
                     {
                         fields.Add(f);
                     }
@@ -304,7 +304,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if ((type.IsValueType || type.IsSerializable) && !(value is ICollection))
+            if ((type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false)) && !(value is ICollection))
             {
                 object copy = type.IsValueType ? value : Activator.CreateInstance(type, true);
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))

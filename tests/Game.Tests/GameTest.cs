@@ -20,6 +20,16 @@ namespace Game.Tests
             Debug.Output = Log.Add;
         }
 
+        /// <summary>The shown text of the active object of that name.</summary>
+        protected static string TextOf(string name) => GameHost.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+
+        /// <summary>Sets a PlayerPrefs value in this test's data, before the game starts.</summary>
+        protected void Pref(string key, string value)
+        {
+            Application.persistentDataPath = DataPath;
+            GameHost.Pref(key, value);
+        }
+
         protected GameHost StartHost(int frames = 1)
         {
             GameHost host = GameHost.Create(DataPath);
