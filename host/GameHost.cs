@@ -23,6 +23,7 @@ namespace Host
         public static GameHost Create(string dataPath = null)
         {
             EngineLoop.Reset();
+            UnityEngine.Random.InitState(1);
             if (dataPath != null)
             {
                 Application.persistentDataPath = dataPath;
