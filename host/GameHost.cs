@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Reflection;
 using DORLAVIA;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -60,10 +61,15 @@ namespace Host
             return true;
         }
 
+        private EventTrigger m_Pressed;
+        private Vector2 m_PressPosition;
+        private bool m_Dragging;
+
         /// <summary>The finger at a screen point (pixels), down or lifted; a frame runs so the game sees it.</summary>
         public void Touch(float x, float y, bool down)
         {
             Vector3 position = new Vector3(x, y, 0f);
+            SendPointer(position, down, Input.GetMouseButton(0));
             Input.SetMouse(down, position);
             if (down)
             {
@@ -76,18 +82,66 @@ namespace Host
             Frames(1);
         }
 
-        /// <summary>Every active Text with its object's path: what the screen shows.</summary>
+        /// <summary>
+        /// The UI event system's part: the press goes to the topmost active EventTrigger under the finger, a move
+        /// begins a drag there (from the press point) and drags it, and the release ends both.
+        /// </summary>
+        private void SendPointer(Vector2 position, bool down, bool wasDown)
+        {
+            PointerEventData data = new PointerEventData { position = position };
+            if (down && !wasDown)
+            {
+                m_Pressed = null;
+                m_PressPosition = position;
+                foreach (EventTrigger trigger in UnityEngine.Object.FindObjectsOfType<EventTrigger>())
+                {
+                    RectTransform rect = trigger.transform as RectTransform;
+                    if (rect != null && RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, position, Camera.main, out Vector2 local)
+                        && local.x >= rect.rect.x && local.x <= rect.rect.x + rect.rect.width && local.y >= rect.rect.y && local.y <= rect.rect.y + rect.rect.height)
+                    {
+                        m_Pressed = trigger;
+                    }
+                }
+                m_Pressed?.OnPointerDown(data);
+            }
+            else if (down && m_Pressed != null)
+            {
+                if (!m_Dragging)
+                {
+                    m_Dragging = true;
+                    m_Pressed.OnBeginDrag(new PointerEventData { position = m_PressPosition });
+                }
+                m_Pressed.OnDrag(data);
+            }
+            else if (!down && m_Pressed != null)
+            {
+                m_Pressed.OnPointerUp(data);
+                if (m_Dragging)
+                {
+                    m_Pressed.OnEndDrag(data);
+                }
+                m_Pressed = null;
+                m_Dragging = false;
+            }
+        }
+
+        /// <summary>Every active Text with its object's path, but those faded out by a CanvasGroup: what the screen shows.</summary>
         public static string Texts()
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             {
                 string path = text.name;
+                bool hidden = text.GetComponent<CanvasGroup>()?.alpha == 0f;
                 for (Transform t = text.transform.parent; t != null; t = t.parent)
                 {
                     path = t.name + "/" + path;
+                    hidden |= t.GetComponent<CanvasGroup>()?.alpha == 0f;
                 }
-                builder.AppendLine(path + ": " + text.text);
+                if (!hidden)
+                {
+                    builder.AppendLine(path + ": " + text.text);
+                }
             }
             return builder.ToString();
         }
@@ -101,7 +155,15 @@ namespace Host
                 MethodInfo info = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (info != null && info.GetParameters().Length == 0)
                 {
-                    info.Invoke(script, null);
+                    try
+                    {
+                        info.Invoke(script, null);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        // As in the editor, the script's exception is printed and the game goes on.
+                        Debug.LogException(e.InnerException);
+                    }
                     return true;
                 }
             }
@@ -120,6 +182,46 @@ namespace Host
                 PlayerPrefs.SetString(key, value);
             }
             PlayerPrefs.Save();
+        }
+
+        /// <summary>Types text into the input field of that name, or the one labelled so, and ends the edit.</summary>
+        public static bool Type(string name, string text)
+        {
+            InputField field = Array.Find(UnityEngine.Object.FindObjectsOfType<InputField>(), f => f.name == name || f.transform.parent?.GetComponent<Text>()?.text == name);
+            if (field == null)
+            {
+                return false;
+            }
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+            return true;
+        }
+
+        /// <summary>Sets a field of the named object's scripts, as the inspector does (a Vector2Int as "x,y").</summary>
+        public static bool SetField(string name, string field, string value)
+        {
+            GameObject go = Find(name);
+            foreach (MonoBehaviour script in go != null ? go.GetComponents<MonoBehaviour>() : new MonoBehaviour[0])
+            {
+                FieldInfo info = script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                {
+                    string[] xy = value.Split(',');
+                    info.SetValue(script, info.FieldType == typeof(Vector2Int)
+                        ? new Vector2Int(int.Parse(xy[0], CultureInfo.InvariantCulture), int.Parse(xy[1], CultureInfo.InvariantCulture))
+                        : Convert.ChangeType(value, info.FieldType, CultureInfo.InvariantCulture));
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Starts the promo video (VideoRawImage) from that address, as the scene would with it set.</summary>
+        public static void PlayVideo(string url)
+        {
+            GameObject video = Find("Canvas").transform.Find("PromoVideo").gameObject;
+            video.GetComponent<VideoRawImage>().videoURL = url;
+            video.SetActive(true);
         }
 
         /// <summary>Runs one typed command; false when the game was asked to quit.</summary>
@@ -172,6 +274,21 @@ namespace Host
                     break;
                 case "pref":
                     Pref(words[1], words[2]);
+                    break;
+                case "type":
+                    if (!Type(words[1], string.Join(" ", words, 2, words.Length - 2)))
+                    {
+                        Console.WriteLine("No such input field: " + words[1]);
+                    }
+                    break;
+                case "set":
+                    if (!SetField(words[1], words[2], words[3]))
+                    {
+                        Console.WriteLine("No such field: " + words[1] + " " + words[2]);
+                    }
+                    break;
+                case "video":
+                    PlayVideo(words[1]);
                     break;
                 default:
                     Console.WriteLine("Unknown command: " + words[0]);

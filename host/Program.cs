@@ -7,7 +7,6 @@ namespace Host
         public static void Main()
         {
             GameHost host = GameHost.Create();
-            host.Frames(1);
             string line;
             while ((line = Console.ReadLine()) != null)
             {

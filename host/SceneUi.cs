@@ -116,6 +116,16 @@ namespace Host
             Set(swipe, "m_Center", (RectTransform)menu.transform);
             Set(swipe, "m_Lines", lineRects);
             Set(m_ScreenCtl, "m_SwipeTab", swipe);
+            // A drag on the menu reaches the swipe menu through an EventTrigger.
+            EventTrigger drag = menu.AddComponent<EventTrigger>();
+            UnityEngine.Events.UnityAction<BaseEventData>[] calls = { swipe.StartDrag, swipe.OnDrag, swipe.StopDrag };
+            EventTriggerType[] types = { EventTriggerType.BeginDrag, EventTriggerType.Drag, EventTriggerType.EndDrag };
+            for (int i = 0; i < calls.Length; i++)
+            {
+                EventTrigger.Entry entry = new EventTrigger.Entry { eventID = types[i] };
+                entry.callback.AddListener(calls[i]);
+                drag.triggers.Add(entry);
+            }
         }
 
         // ---- in game ----
@@ -371,6 +381,7 @@ namespace Host
 
             GameObject setting = Ui("SettingPopup", m_Canvas, 900f, 1200f);
             GameObject s = Ui("SettingContent", setting, 900f, 1200f);
+            Txt("SettingTitle", s, "Settings");
             Set(m_SoundCtl, "m_SoundSetting", SoundButton("SettingSoundButton", s));
             Btn("CloseSettingButton", s, GameEvent.CLICK_CLOSE_SETTING);
             Btn("FacebookButton", s, GameEvent.CLICK_FACEBOOK);
@@ -421,8 +432,8 @@ namespace Host
         {
             GameObject button = Btn(name, parent, GameEvent.CLICK_SOUND);
             ButtonSound sound = button.AddComponent<ButtonSound>();
-            Set(sound, "m_On", Ui(name + "On", button));
-            Set(sound, "m_Off", Ui(name + "Off", button));
+            Set(sound, "m_On", Txt(name + "On", button, "Sound on").gameObject);
+            Set(sound, "m_Off", Txt(name + "Off", button, "Sound off").gameObject);
             return sound;
         }
 
@@ -630,6 +641,7 @@ namespace Host
 
             GameObject cheat = Ui("CheatCodePanel", m_Canvas, 800f, 400f);
             Set(m_CheatCtl, "m_PanelCheatCode", cheat);
+            Txt("CheatCodeTitle", cheat, "Enter code", 0f, 120f);
             Set(m_CheatCtl, "m_InputField", Ui("CheatCodeInput", cheat, 600f, 80f).AddComponent<InputField>());
             Btn("CheatCodeOkButton", cheat, GameEvent.CLOSE_CHEAT_CODE, 0f, -120f);
 
@@ -653,6 +665,20 @@ namespace Host
             Set(m_TutorialCtl, "m_TutSkillAddBall", (RectTransform)Ui("TutSkillAddBall", tut, 300f, 100f, 0f, 0f, false).transform);
 
             Set(m_DebugCtl, "m_Reporter", Ui("DebugReporter", m_Canvas, 10f, 10f));
+            // The test buttons whose events TestEvent logs: none, one and a list of parameters.
+            Btn("TestPlayButton", m_Canvas, GameEvent.PLAY, 0f, -940f);
+            foreach ((string name, GameEvent ev, System.Type type) in new[] { ("TestLeaderboardButton", GameEvent.LEADER_BOARD, typeof(EventButtonSimpleParam)), ("TestShopButton", GameEvent.SHOP, typeof(EventButtonMultiParam)) })
+            {
+                Component button = PlainBtn(name, m_Canvas, 0f, -940f).AddComponent(type);
+                Set(button, "m_EventControl", m_Events);
+                Set(button, "m_EventUI", ev);
+            }
+
+            // The promo video, started by the host's "video <url>" with its address.
+            GameObject video = Ui("PromoVideo", m_Canvas, 1080f, 608f, 0f, 0f, false);
+            video.AddComponent<UnityEngine.Video.VideoPlayer>();
+            video.AddComponent<RawImage>();
+            video.AddComponent<VideoRawImage>();
         }
     }
 }

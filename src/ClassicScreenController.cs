@@ -173,6 +173,7 @@ namespace DORLAVIA
                 m_Result.gameObject.SetActive(false);
                 m_ResultAd.gameObject.SetActive(false);
                 StopAllTween();
+                m_BestTurnMenu.text = m_GameProgress.BestTurnClassic + (m_GameProgress.BestTurnClassic > 1 ? " turns" : " turn");
             }
         }
 

@@ -54,9 +54,9 @@ namespace DORLAVIA
                     }
 
 
-                    break;
+                    goto case GameEvent.TEST_GAME_OVER;
                 case GameEvent.TEST_GAME_OVER:
-                    // 100 balls
+                    // 100 balls (a win ends the round too)
 
                     if (Components.GameMode == Mode.OneHundred)
                     {

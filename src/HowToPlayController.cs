@@ -85,21 +85,9 @@ namespace DORLAVIA
 			m_TutGuides[m_PreviousTut].SetActive(value: false);
 			m_TutGuides[tutId].SetActive(value: true);
 			m_PreviousTut = tutId;
-			// At the first or last page only the matching button is hidden; the other keeps its
-			// earlier state.
-			if (tutId == 0)
-			{
-				m_BackBtn.SetActive(value: false);
-			}
-			else if (tutId == m_TutLen - 1)
-			{
-				m_NextBtn.SetActive(value: false);
-			}
-			else
-			{
-				m_BackBtn.SetActive(value: true);
-				m_NextBtn.SetActive(value: true);
-			}
+			// Back is hidden on the first page and next on the last.
+			m_BackBtn.SetActive(tutId > 0);
+			m_NextBtn.SetActive(tutId < m_TutLen - 1);
 			// Page label is one-based, for example "1/4" for the first of four guides.
 			m_PageTxt.text = tutId + 1 + "/" + m_TutLen;
 		}

@@ -263,7 +263,7 @@ namespace DORLAVIA {
           return m_GameProgress.ScoreBalls100;
         case Mode.Level:
           // A failed level adds nothing, though the fail layout is still shown.
-          return (isClear) ? m_GameProgress.ScoreLevel : 0;
+          return (isClear) ? m_GameProgress.StarLevel : 0;
         default:
           return 0;
       }

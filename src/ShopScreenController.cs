@@ -223,6 +223,7 @@ namespace DORLAVIA
                         if (now.Month != lastResetDate.Value.Month || now.Year != lastResetDate.Value.Year || now.Day != lastResetDate.Value.Day)
                         {
                             m_UserData.ResetRewardCount();
+                            CheckVideoReward();
                         }
                     }
 

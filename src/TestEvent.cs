@@ -23,7 +23,7 @@ namespace DORLAVIA
                     break;
                 case GameEvent.LEADER_BOARD:
                     {
-                        this.LogSimpleParam(gameEvent, sender, param);
+                        this.LogSimpleParam(gameEvent, sender, param[0]);
                     }
                     break;
                 case GameEvent.SHOP:

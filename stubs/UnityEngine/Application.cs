@@ -25,7 +25,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        private static string s_DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "brick-game");
+        private static string s_DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "brick-game");
 
         public static bool isEditor => false;
         public static bool isMobilePlatform => true;

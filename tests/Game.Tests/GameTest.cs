@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using DORLAVIA;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -15,9 +17,17 @@ namespace Game.Tests
         protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         protected readonly List<string> Log = new List<string>();
 
+        /// <summary>
+        /// The game keeps its balls and aim dots in static maps, which a new process would start empty; a scene from an
+        /// earlier test must not lend them.
+        /// </summary>
         protected GameTest()
         {
             Debug.Output = Log.Add;
+            foreach (int id in Components.MapBall.GetArrayObjID().Concat(Components.MapPreviewBall.GetArrayObjID()).ToArray())
+            {
+                Components.Remove(id);
+            }
         }
 
         /// <summary>The shown text of the active object of that name.</summary>

@@ -1,0 +1,338 @@
+using System.Linq;
+using System.Reflection;
+using DORLAVIA;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Classic and 100-balls modes, the skills, the continue offer and the menu tabs (issue 11).</summary>
+    public class ClassicAnd100Tests : GameTest
+    {
+        private const int TopRow = 13;
+
+        private static bool Shown(string name) => GameHost.Find(name) != null;
+
+        private static T Field<T>(string obj, string field)
+        {
+            foreach (MonoBehaviour script in GameHost.Find(obj).GetComponents<MonoBehaviour>())
+            {
+                FieldInfo info = script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (info != null)
+                {
+                    return (T)info.GetValue(script);
+                }
+            }
+            return default;
+        }
+
+        private static UserData User => Field<UserData>("ScreenController", "m_UserData");
+
+        /// <summary>The hit-point bricks still on the board: row and hit points.</summary>
+        private static (int Row, int Hp)[] Bricks() => Components.MapHitPoint.GetArrayObjID()
+            .Where(id => !Components.MapIsDisable.Get(id).Value)
+            .Select(id => (Components.MapObstacle.Get(id).Row, Components.MapHitPoint.Get(id).Value)).ToArray();
+
+        private GameHost Start(string tab, string play)
+        {
+            Pref("Normal_TutorialHandKey", "1");
+            GameHost host = StartHost(10);
+            host.Click(tab);
+            host.Click(play);
+            host.Frames(10);
+            return host;
+        }
+
+        /// <summary>Aims up, shoots, calls the balls back at once and runs on until the next turn or the end.</summary>
+        private static void Shoot(GameHost host, bool recall = true)
+        {
+            host.Touch(540, 1000, true);
+            host.Touch(560, 1000, true);
+            host.Touch(560, 1000, false);
+            host.Frames(20);
+            if (recall)
+            {
+                host.Click("BallsBackButton");
+            }
+            for (int i = 0; i < 600 && !Shown("BeforeShot"); i++)
+            {
+                host.Frames(1);
+            }
+            host.Frames(30);
+        }
+
+        /// <summary>Plays shots until the bricks reach the bottom and the offer (or the result) shows.</summary>
+        private static int PlayUntilLost(GameHost host, string popup)
+        {
+            int shots = 0;
+            while (shots < 40 && !Shown(popup) && !Shown("ClassicResult"))
+            {
+                Shoot(host);
+                shots++;
+            }
+            return shots;
+        }
+
+        [Fact]
+        public void J05_Classic_counts_turns_until_a_brick_reaches_the_bottom_and_keeps_the_best_turn()
+        {
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            Shoot(host);
+            Assert.Equal("1", TextOf("ClassicTurnText"));
+
+            PlayUntilLost(host, "ContinuePopupOld");
+            Assert.Contains(Bricks(), b => b.Row <= 0);
+            string turns = TextOf("ClassicTurnText");
+            Assert.Equal(turns, TextOf("ClassicBestTurnText"));
+            host.Click("CloseContinueButtonOld");
+            host.Wait(2f);
+            Assert.True(Shown("ClassicResult"));
+            Assert.Equal(turns, TextOf("ClassicResultTurnText"));
+
+            host.Click("ClassicResultMenuButton");
+            host.Frames(5);
+            Assert.Equal(turns + " turns", TextOf("ClassicBestText"));
+            host.Quit();
+
+            StartHost(10).Click("TabClassic");
+            Assert.Equal(turns + " turns", TextOf("ClassicBestText"));
+        }
+
+        [Fact]
+        public void Classic_spawns_each_turn_a_top_row_of_bricks_with_the_wave_as_hit_points_and_one_add_ball()
+        {
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            for (int wave = 1; wave <= 12; wave++)
+            {
+                int[] top = Bricks().Where(b => b.Row == TopRow).Select(b => b.Hp).ToArray();
+                Assert.InRange(top.Length, 3, 10);
+                Assert.Contains(wave, top);
+                // From wave 10 some bricks of every fifth wave have twice the hit points.
+                Assert.All(top, hp => Assert.True(hp == wave || (hp == 2 * wave && wave % 5 == 0), "wave " + wave + ": " + hp));
+                Assert.Single(Components.MapAddBall.GetArrayObjID(), id => Components.MapObstacle.Get(id).Row == TopRow);
+                Shoot(host);
+            }
+        }
+
+        [Fact]
+        public void J06_Hundred_balls_is_one_shot_of_a_hundred_balls_whose_score_is_kept_as_the_best()
+        {
+            GameHost host = Start("Tab100", "Play100Button");
+            Assert.Equal("100", TextOf("BallCountText"));
+            Assert.Contains(Bricks(), b => b.Hp > 0);
+
+            Shoot(host, false);
+            Assert.True(Shown("Balls100Result"));
+            Assert.Empty(Bricks());
+            string score = TextOf("Balls100ScoreText");
+            Assert.True(int.Parse(score) > 0);
+            Assert.Equal(score, TextOf("Balls100ResultScoreText"));
+
+            host.Click("Balls100ResultMenuButton");
+            host.Frames(5);
+            Assert.Equal(score + " pts", TextOf("Best100Text"));
+        }
+
+        [Fact]
+        public void Hundred_balls_scores_each_break_of_a_turn_ten_more_than_the_one_before_and_a_win_is_kept_as_best()
+        {
+            GameHost host = Start("Tab100", "Play100Button");
+            host.Touch(540, 1000, true);
+            host.Touch(560, 1000, true);
+            host.Touch(560, 1000, false);
+            host.Wait(3f);
+            int broken = Components.MapHitPoint.GetArrayObjID().Count(id => Components.MapIsDisable.Get(id).Value);
+            Assert.True(broken > 1);
+            Assert.Equal((5 * broken * (broken + 1)).ToString(), TextOf("Balls100ScoreText"));
+
+            // A lightning that breaks every brick wins the next round with every brick scored.
+            host.Wait(30f);
+            host.Click("Balls100ResultRetryButton");
+            host.Frames(10);
+            Field<SkillData>("SkillController", "m_SkillData").LightningHpPercent = 1f;
+            int bricks = Bricks().Length;
+            host.Click("SkillLightningButton");
+            host.Frames(5);
+            Assert.True(Shown("Balls100Result"));
+            Assert.Equal(5 * bricks * (bricks + 1), Field<GameProgressData>("DataController", "m_GameProgress").BestScore100);
+        }
+
+        [Fact]
+        public void J10_Lightning_takes_its_share_of_every_brick_add_balls_adds_for_the_turn_and_undo_restores_the_board()
+        {
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            for (int i = 0; i < 4; i++)
+            {
+                Shoot(host);
+            }
+            var before = Bricks();
+            host.Click("SkillLightningButton");
+            host.Frames(5);
+            var expected = before.Select(b => (b.Row, b.Hp / 2)).Where(b => b.Item2 > 0).OrderBy(b => b).ToArray();
+            Assert.Equal(expected, Bricks().OrderBy(b => b).ToArray());
+            Assert.Equal("2", TextOf("LightningCount"));
+
+            host.Click("SkillAddBallButton");
+            host.Frames(5);
+            Assert.Equal("11", TextOf("BallCountText"));
+            Assert.Equal("2", TextOf("AddBallCount"));
+
+            var board = Bricks().OrderBy(b => b).ToArray();
+            host.Touch(540, 1000, true);
+            host.Touch(560, 1000, true);
+            host.Touch(560, 1000, false);
+            host.Wait(1.5f);
+            Assert.NotEqual(board, Bricks().OrderBy(b => b).ToArray());
+            host.Click("SkillUndoButton");
+            host.Frames(30);
+            Assert.Equal(board, Bricks().OrderBy(b => b).ToArray());
+            Assert.Equal(2, User.UndoSkillCount);
+            Assert.True(Shown("BeforeShot"));
+
+            Shoot(host);
+            Assert.Equal("1", TextOf("BallCountText"));
+        }
+
+        [Fact]
+        public void A_skill_is_paid_from_its_count_then_from_ruby_and_with_neither_the_shop_opens_and_nothing_is_used()
+        {
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            Shoot(host);
+            User.LightningSkillCount = 1;
+            User.AddBallSkillCount = 0;
+            User.Ruby = 250;
+
+            host.Click("SkillLightningButton");
+            Assert.Equal((0, 250), (User.LightningSkillCount, User.Ruby));
+            host.Click("SkillLightningButton");
+            Assert.Equal((0, 50), (User.LightningSkillCount, User.Ruby));
+            Assert.False(Shown("PopupShop"));
+
+            var board = Bricks().OrderBy(b => b).ToArray();
+            host.Click("SkillLightningButton");
+            host.Click("SkillAddBallButton");
+            Assert.True(Shown("PopupShop"));
+            Assert.Equal(50, User.Ruby);
+            Assert.Equal(board, Bricks().OrderBy(b => b).ToArray());
+            Assert.Equal("1", TextOf("BallCountText"));
+
+            host.Click("ClosePopupShopButton");
+            User.Ruby = 100;
+            host.Click("SkillAddBallButton");
+            Assert.Equal(0, User.Ruby);
+            Assert.Equal("11", TextOf("BallCountText"));
+        }
+
+        [Fact]
+        public void J11_Paying_the_continue_clears_the_bottom_rows_and_play_goes_on_until_the_limit()
+        {
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            PlayUntilLost(host, "ContinuePopupOld");
+            Assert.Equal("50", TextOf("ContinuePriceOld"));
+            Assert.Equal("10", TextOf("ContinueTimeOld"));
+            int ruby = User.Ruby;
+
+            host.Click("ContinueButtonOld");
+            host.Frames(5);
+            Assert.Equal(ruby - 50, User.Ruby);
+            Assert.False(Shown("ContinuePopupOld"));
+            Assert.DoesNotContain(Bricks(), b => b.Row < 3);
+
+            int shots = PlayUntilLost(host, "ContinuePopupOld");
+            Assert.True(shots > 1);
+            Assert.False(Shown("ContinuePopupOld"));
+            Assert.True(Shown("ClassicResult"));
+            host.Wait(2f);
+            Assert.Equal(TextOf("ClassicTurnText"), TextOf("ClassicResultTurnText"));
+        }
+
+        [Fact]
+        public void Each_continue_costs_its_price_the_shop_opens_when_ruby_is_short_and_after_three_the_game_is_over()
+        {
+            Pref("ABTestContinue", "1");
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            User.Ruby = 120;
+            host.Events.RaiseEvent(GameEvent.SHOW_CONTINUE, null);
+            host.Frames(2);
+            Assert.Equal("50", TextOf("ContinuePrice"));
+            host.Click("ContinueButton");
+            Assert.Equal(70, User.Ruby);
+
+            host.Events.RaiseEvent(GameEvent.SHOW_CONTINUE, null);
+            host.Frames(2);
+            Assert.Equal("100", TextOf("ContinuePrice"));
+            host.Click("ContinueButton");
+            Assert.True(Shown("PopupShop"));
+            Assert.Equal(70, User.Ruby);
+
+            User.Ruby = 1000;
+            host.Click("ClosePopupShopButton");
+            host.Frames(2);
+            Assert.Equal("100", TextOf("ContinuePrice"));
+            host.Click("ContinueButton");
+            Assert.Equal(900, User.Ruby);
+
+            host.Events.RaiseEvent(GameEvent.SHOW_CONTINUE, null);
+            host.Frames(2);
+            Assert.Equal("200", TextOf("ContinuePrice"));
+            host.Click("ContinueButton");
+            Assert.Equal(700, User.Ruby);
+            Assert.False(Shown("ClassicResult"));
+
+            host.Events.RaiseEvent(GameEvent.SHOW_CONTINUE, null);
+            host.Frames(2);
+            Assert.False(Shown("ContinuePopup"));
+            Assert.True(Shown("ClassicResult"));
+            Assert.Equal(700, User.Ruby);
+        }
+
+        [Fact]
+        public void The_continue_offer_closes_into_game_over_when_its_countdown_runs_out()
+        {
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            host.Events.RaiseEvent(GameEvent.SHOW_CONTINUE, null);
+            host.Wait(9.5f);
+            Assert.True(Shown("ContinuePopupOld"));
+            Assert.Equal("1", TextOf("ContinueTimeOld"));
+            Assert.False(Shown("ClassicResult"));
+
+            host.Wait(1f);
+            Assert.False(Shown("ContinuePopupOld"));
+            Assert.True(Shown("ClassicResult"));
+        }
+
+        [Fact]
+        public void J02_Menu_tabs_and_swipes_choose_the_mode_the_play_button_starts()
+        {
+            Pref("Normal_TutorialHandKey", "1");
+            GameHost host = StartHost(10);
+            Assert.True(Shown("LevelController"));
+
+            host.Touch(800, 1000, true);
+            host.Touch(300, 1000, true);
+            host.Touch(300, 1000, false);
+            Assert.True(Shown("ClassicController"));
+            Assert.False(Shown("LevelController"));
+            host.Click("PlayClassicButton");
+            host.Frames(10);
+            Assert.True(Shown("ClassicTopPanel"));
+
+            host.Click("PauseButton");
+            host.Frames(2);
+            host.Click("PauseMenuButton");
+            host.Frames(10);
+            host.Touch(300, 1000, true);
+            host.Touch(350, 1000, true);
+            host.Touch(350, 1000, false);
+            Assert.True(Shown("ClassicController"));
+
+            host.Click("Tab100");
+            Assert.True(Shown("OneHundredBallController"));
+            Assert.False(Shown("ClassicController"));
+            host.Click("Play100Button");
+            host.Frames(10);
+            Assert.True(Shown("Balls100TopPanel"));
+        }
+    }
+}
