@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DORLAVIA;
 using Host;
 using UnityEngine;
@@ -18,15 +19,31 @@ namespace Game.Tests
         protected readonly List<string> Log = new List<string>();
 
         /// <summary>
-        /// The game keeps its balls and aim dots in static maps, which a new process would start empty; a scene from an
-        /// earlier test must not lend them.
+        /// The game keeps its entities (bricks, balls, aim dots), its mode and its systems' state in statics, which a new
+        /// process would start fresh; a scene from an earlier test must not lend them.
         /// </summary>
         protected GameTest()
         {
             Debug.Output = Log.Add;
-            foreach (int id in Components.MapBall.GetArrayObjID().Concat(Components.MapPreviewBall.GetArrayObjID()).ToArray())
+            foreach (FieldInfo map in typeof(Components).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.GetValue(null) is IComponentMap))
             {
-                Components.Remove(id);
+                Renew(map.GetValue(null));
+            }
+            Components.LevelTable = null;
+            Components.GameMode = Mode.Level;
+            foreach (FieldInfo system in typeof(Systems).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                Renew(system.GetValue(null));
+            }
+        }
+
+        /// <summary>Gives a shared object the state of a newly made one.</summary>
+        private static void Renew(object target)
+        {
+            object fresh = Activator.CreateInstance(target.GetType());
+            foreach (FieldInfo field in target.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                field.SetValue(target, field.GetValue(fresh));
             }
         }
 
