@@ -86,8 +86,21 @@ namespace DORLAVIA
 			m_TutGuides[tutId].SetActive(value: true);
 			m_PreviousTut = tutId;
 			// Back is hidden on the first page and next on the last.
-			m_BackBtn.SetActive(tutId > 0);
-			m_NextBtn.SetActive(tutId < m_TutLen - 1);
+			if (tutId == 0)
+			{
+				m_BackBtn.SetActive(value: false);
+				m_NextBtn.SetActive(value: true);
+			}
+			else if (tutId == m_TutLen - 1)
+			{
+				m_NextBtn.SetActive(value: false);
+				m_BackBtn.SetActive(value: true);
+			}
+			else
+			{
+				m_BackBtn.SetActive(value: true);
+				m_NextBtn.SetActive(value: true);
+			}
 			// Page label is one-based, for example "1/4" for the first of four guides.
 			m_PageTxt.text = tutId + 1 + "/" + m_TutLen;
 		}
