@@ -20,8 +20,10 @@ namespace Host
 
         public EventController Events => Root.GetComponent<EventController>();
 
-        /// <summary>Builds a new scene; with a data path, the saved data lives there. No frame has run yet.</summary>
-        public static GameHost Create(string dataPath = null)
+        /// <summary>
+        /// Builds a new scene, or the level editor's; with a data path, the saved data lives there. No frame has run yet.
+        /// </summary>
+        public static GameHost Create(string dataPath = null, bool editor = false)
         {
             EngineLoop.Reset();
             UnityEngine.Random.InitState(1);
@@ -29,7 +31,7 @@ namespace Host
             {
                 Application.persistentDataPath = dataPath;
             }
-            return new GameHost { Root = Scene.Build() };
+            return new GameHost { Root = editor ? Scene.BuildEditor() : Scene.Build() };
         }
 
         public void Frames(int count)
@@ -197,7 +199,10 @@ namespace Host
             return true;
         }
 
-        /// <summary>Sets a field of the named object's scripts, as the inspector does (a Vector2Int as "x,y").</summary>
+        /// <summary>
+        /// Sets a field of the named object's scripts, as the inspector does (a Vector2Int as "x,y", a TextAsset as the
+        /// path of its file, another asset as its Resources path).
+        /// </summary>
         public static bool SetField(string name, string field, string value)
         {
             GameObject go = Find(name);
@@ -209,6 +214,8 @@ namespace Host
                     string[] xy = value.Split(',');
                     info.SetValue(script, info.FieldType == typeof(Vector2Int)
                         ? new Vector2Int(int.Parse(xy[0], CultureInfo.InvariantCulture), int.Parse(xy[1], CultureInfo.InvariantCulture))
+                        : info.FieldType == typeof(TextAsset) ? new TextAsset(System.IO.File.ReadAllText(value))
+                        : typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType) ? typeof(Resources).GetMethod("Load").MakeGenericMethod(info.FieldType).Invoke(null, new object[] { value })
                         : Convert.ChangeType(value, info.FieldType, CultureInfo.InvariantCulture));
                     return true;
                 }
@@ -282,7 +289,7 @@ namespace Host
                     }
                     break;
                 case "set":
-                    if (!SetField(words[1], words[2], words[3]))
+                    if (!SetField(words[1], words[2], string.Join(" ", words, 3, words.Length - 3)))
                     {
                         Console.WriteLine("No such field: " + words[1] + " " + words[2]);
                     }

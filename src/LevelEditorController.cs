@@ -686,6 +686,7 @@ namespace DORLAVIA
 
 		void SetObjectDirty(ScriptableObject obj)
 		{
+			UnityEditor.EditorUtility.SetDirty(obj);
 		}
 
 		void SetSceneDirty()
@@ -694,6 +695,7 @@ namespace DORLAVIA
 
 		void SaveAssets()
 		{
+			UnityEditor.AssetDatabase.SaveAssets();
 		}
 
 		void SaveScene()

@@ -13,7 +13,29 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
         private static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { IncludeFields = true };
 
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static readonly Dictionary<Object, string> s_Files = new Dictionary<Object, string>();
+        private static string s_Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        /// <summary>The folder of the JSON assets; a new one drops the assets read from the old one.</summary>
+        public static string Root
+        {
+            get => s_Root;
+            set
+            {
+                foreach (KeyValuePair<string, Object> loaded in new List<KeyValuePair<string, Object>>(s_Loaded))
+                {
+                    if (s_Files.ContainsKey(loaded.Value))
+                    {
+                        s_Loaded.Remove(loaded.Key);
+                    }
+                }
+                s_Files.Clear();
+                s_Root = value;
+            }
+        }
+
+        /// <summary>The file a JSON asset was read from (for the editor's AssetDatabase); null for a registered object.</summary>
+        internal static string FileOf(Object asset) => s_Files.TryGetValue(asset, out string file) ? file : null;
 
         public static void Register(string path, Object asset) => s_Loaded[Normalize(path)] = asset;
 
@@ -66,6 +88,7 @@ namespace UnityEngine
             asset = (Object)JsonSerializer.Deserialize(File.ReadAllText(file), type, s_Json);
             asset.name = Path.GetFileName(path);
             s_Loaded[path] = asset;
+            s_Files[asset] = file;
             return asset;
         }
     }
