@@ -75,6 +75,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_ball_entering_the_black_hole_leaves_from_its_white_hole()
+        {
+            Pref("Normal_TutorialHandKey", "1");
+            GameHost host = StartHost(10);
+            var hundred = host.Root.GetComponentInChildren<OneHundredBallController>(true);
+            var pool = (ListLevelBalls100)typeof(OneHundredBallController).GetField("m_ListLevels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hundred);
+            pool.allLevels = new[] { Resources.Load<LevelData>("Level-100/Level 3") };
+            host.Click("Tab100");
+            host.Click("Play100Button");
+            host.Frames(10);
+            int black = Components.MapHole.GetArrayObjID().Single(id => Components.MapHole.Get(id).IsBlackHole);
+            int white = Components.MapHole.GetArrayObjID().Single(id => !Components.MapHole.Get(id).IsBlackHole);
+            int ball = Components.MapBall.GetArrayObjID()[0];
+
+            host.Root.GetComponentInChildren<ObstacleController>().OnBallHit(black, ball);
+            Assert.Equal(Components.MapTransform.Get(white).Value.position, Components.MapBall.Get(ball).Position);
+        }
+
+        [Fact]
         public void J05_Classic_counts_turns_until_a_brick_reaches_the_bottom_and_keeps_the_best_turn()
         {
             GameHost host = Start("TabClassic", "PlayClassicButton");
