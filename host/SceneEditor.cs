@@ -12,11 +12,7 @@ namespace Host
     {
         public GameObject BuildEditor()
         {
-            GameObject cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
-            m_Camera = cameraObject.AddComponent<Camera>();
-            m_Camera.orthographic = true;
-            m_Camera.orthographicSize = 5f;
-            cameraObject.transform.position = new Vector3(0f, 0f, -10f);
+            BuildCamera();
 
             BuildAssets();
             BuildWorld();
