@@ -49,7 +49,5 @@ namespace UnityEngine
         }
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 }

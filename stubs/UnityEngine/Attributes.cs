@@ -36,13 +36,6 @@ namespace UnityEngine
     {
     }
 
-    public class RangeAttribute : PropertyAttribute
-    {
-        public RangeAttribute(float min, float max)
-        {
-        }
-    }
-
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
@@ -58,10 +51,6 @@ namespace UnityEngine
     }
 
     public sealed class ExecuteInEditMode : Attribute
-    {
-    }
-
-    public sealed class DisallowMultipleComponent : Attribute
     {
     }
 }

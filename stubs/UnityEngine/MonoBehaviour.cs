@@ -25,12 +25,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => EngineLoop.Invoke(this, methodName, time);
 
-        public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -71,10 +65,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
     }
 
     /// <summary>A running coroutine: a stack of nested enumerators and what the top one waits for.</summary>

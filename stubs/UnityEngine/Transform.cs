@@ -71,8 +71,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
         /// <summary>Finds a descendant by name, or by a path such as "a/b".</summary>
         public Transform Find(string n)
         {
@@ -124,12 +122,6 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
-
         public Vector3 up
         {
             get => rotation * Vector3.up;
@@ -139,8 +131,6 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-
-        public void Translate(Vector3 translation) => position = position + translation;
 
         public Vector3 TransformPoint(Vector3 point)
         {
