@@ -8,9 +8,6 @@ namespace Ads
 {
     public class AdNetwork
     {
-        public bool IsBannerTopShown { get; private set; }
-        public bool IsBannerBotShown { get; private set; }
-
         public AdNetwork(bool isTestAds)
         {
             Debug.Log(isTestAds ? "Ads: started with test ads" : "Ads: started");
@@ -45,14 +42,6 @@ namespace Ads
 
         private void SetBanner(bool isTop, bool isShown)
         {
-            if (isTop)
-            {
-                IsBannerTopShown = isShown;
-            }
-            else
-            {
-                IsBannerBotShown = isShown;
-            }
             Debug.Log("Ads: banner " + (isTop ? "top " : "bottom ") + (isShown ? "shown" : "hidden"));
         }
     }

@@ -13,17 +13,14 @@ namespace DG.Tweening
 
     public delegate void DOSetter<in T>(T pNewValue);
 
+    /// <summary>Numbered from InSine on in families of three (In, Out, InOut), which Evaluate relies on.</summary>
     public enum Ease
     {
         Unset, Linear,
-        InSine, OutSine, InOutSine,
-        InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart,
-        InQuint, OutQuint, InOutQuint,
-        InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc,
-        InBack, OutBack, InOutBack
+        InSine,
+        OutQuad = 6, InOutQuad,
+        InCubic,
+        OutCirc = 21
     }
 
     public enum LoopType
@@ -34,8 +31,6 @@ namespace DG.Tweening
 
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
         ErrorsOnly
     }
 
@@ -55,7 +50,6 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType;
         internal bool isIndependentUpdate;
-        internal TweenCallback onUpdate;
         internal TweenCallback onStepComplete;
         internal TweenCallback onComplete;
         internal bool isActive = true;
@@ -113,7 +107,6 @@ namespace DG.Tweening
                 if (m_Elapsed < duration)
                 {
                     ApplyLoop(m_Elapsed, m_Loop);
-                    onUpdate?.Invoke();
                     return;
                 }
                 ApplyLoop(duration, m_Loop);
@@ -137,7 +130,6 @@ namespace DG.Tweening
         {
             isComplete = true;
             isPlaying = false;
-            onUpdate?.Invoke();
             onStepComplete?.Invoke();
             onComplete?.Invoke();
             DoKill(false);
@@ -220,15 +212,9 @@ namespace DG.Tweening
                     return 1f - (float)Math.Cos(t * Math.PI / 2);
                 case 1:
                 case 2:
-                case 3:
-                case 4:
                     return (float)Math.Pow(t, family + 1);
-                case 5:
-                    return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
-                case 6:
-                    return 1f - (float)Math.Sqrt(1 - t * t);
                 default:
-                    return t * t * (2.70158f * t - 1.70158f);
+                    return 1f - (float)Math.Sqrt(1 - t * t);
             }
         }
     }
@@ -285,7 +271,6 @@ namespace DG.Tweening
                 }
                 float local = Math.Min(time - item.start, item.tween.fullDuration);
                 item.tween.Goto(local);
-                item.tween.onUpdate?.Invoke();
                 if (local >= item.tween.fullDuration)
                 {
                     item.done = true;

@@ -1,5 +1,5 @@
 // Stand-in for DOTween's TweenExtensions (control: Kill, Play, Pause, IsPlaying) and TweenSettingsExtensions
-// (settings and sequence building: SetEase, SetLoops, SetId, SetUpdate, OnUpdate, OnComplete, OnStepComplete, Append, Join,
+// (settings and sequence building: SetEase, SetLoops, SetId, SetUpdate, OnComplete, OnStepComplete, Append, Join,
 // AppendCallback).
 using UnityEngine;
 
@@ -78,12 +78,6 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onUpdate = action;
             return t;
         }
 

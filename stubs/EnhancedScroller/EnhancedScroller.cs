@@ -1,6 +1,6 @@
 // Stand-in for the EnhancedScroller asset (EnhancedUI.EnhancedScroller): the delegate interface the game implements,
 // the cell view base class, and GetCellView, which makes a cell as an active clone of its prefab under the
-// scroller's container. Nothing is drawn, so there is no scrolling.
+// scroller. Nothing is drawn, so there is no scrolling.
 using UnityEngine;
 
 namespace EnhancedUI.EnhancedScroller
@@ -20,11 +20,9 @@ namespace EnhancedUI.EnhancedScroller
 
     public class EnhancedScroller : MonoBehaviour
     {
-        public RectTransform container;
-
         public EnhancedScrollerCellView GetCellView(EnhancedScrollerCellView cellPrefab)
         {
-            EnhancedScrollerCellView cell = Instantiate(cellPrefab, container != null ? container : transform);
+            EnhancedScrollerCellView cell = Instantiate(cellPrefab, transform);
             cell.gameObject.SetActive(true);
             return cell;
         }

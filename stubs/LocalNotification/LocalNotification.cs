@@ -9,16 +9,7 @@ public static class LocalNotification
     {
         public int id;
         public long delayMs;
-        public string title;
-        public string message;
-        public Color bgColor;
         public bool sound;
-        public bool vibrate;
-        public bool lights;
-        public string smallIcon;
-        public string bigIcon;
-        public string soundName;
-        public string channel;
     }
 
     /// <summary>The notifications scheduled and not cancelled, for tests to read.</summary>
@@ -26,11 +17,7 @@ public static class LocalNotification
 
     public static void SendNotification(int id, long delayMs, string title, string message, Color bgColor, bool sound = true, bool vibrate = true, bool lights = true, string smallIcon = "", string bigIcon = "", string soundName = null, string channel = "default")
     {
-        Scheduled.Add(new Notification
-        {
-            id = id, delayMs = delayMs, title = title, message = message, bgColor = bgColor, sound = sound, vibrate = vibrate,
-            lights = lights, smallIcon = smallIcon, bigIcon = bigIcon, soundName = soundName, channel = channel
-        });
+        Scheduled.Add(new Notification { id = id, delayMs = delayMs, sound = sound });
         Debug.Log("Notification " + id + " in " + delayMs + " ms: " + title + ": " + message);
     }
 

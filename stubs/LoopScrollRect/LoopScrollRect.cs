@@ -1,7 +1,7 @@
 // Stand-in for the project's fork of the LoopScrollRect list (UnityEngine.UI.LoopScrollRect and
 // LoopVerticalScrollRect): it shows every index of the list, one cell each, cloned from cellPrefab under content, and
 // sends each cell SendMessage("ScrollCellIndex", number) with the 1-based number it shows (index 0 gets 1), the way
-// LevelCellButton reads it. Nothing is drawn, so scrolling only records the first index scrolled to.
+// LevelCellButton reads it. Nothing is drawn, so there is no scrolling.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -14,9 +14,6 @@ namespace UnityEngine.UI
         public int totalCount;
         private readonly List<GameObject> m_Cells = new List<GameObject>();
 
-        /// <summary>The index the list was last scrolled to (InitScroll / RefillScroll).</summary>
-        public int scrollIndex { get; private set; }
-
         public void InitScroll(int count) => InitScroll(count, 0);
 
         public void InitScroll(int count, int offset)
@@ -25,10 +22,9 @@ namespace UnityEngine.UI
             RefillScroll(offset);
         }
 
-        /// <summary>Makes or removes cells to match totalCount, scrolls to offset and numbers every cell again.</summary>
+        /// <summary>Makes or removes cells to match totalCount and numbers every cell again.</summary>
         public void RefillScroll(int offset)
         {
-            scrollIndex = offset;
             m_Cells.RemoveAll(c => c == null);
             while (m_Cells.Count > totalCount)
             {
@@ -62,7 +58,6 @@ namespace UnityEngine.UI
             }
             m_Cells.Clear();
             totalCount = 0;
-            scrollIndex = 0;
         }
     }
 

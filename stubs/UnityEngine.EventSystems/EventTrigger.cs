@@ -22,11 +22,7 @@ namespace UnityEngine.EventSystems
 
         private List<Entry> m_Delegates = new List<Entry>();
 
-        public List<Entry> triggers
-        {
-            get => m_Delegates;
-            set => m_Delegates = value;
-        }
+        public List<Entry> triggers => m_Delegates;
 
         public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
 

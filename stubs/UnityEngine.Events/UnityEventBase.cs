@@ -11,11 +11,7 @@ namespace UnityEngine.Events
 
         internal void AddDelegate(Delegate call) => m_Listeners.Add(call);
 
-        internal void RemoveDelegate(Delegate call) => m_Listeners.Remove(call);
-
-        public void RemoveAllListeners() => m_Listeners.Clear();
-
-        /// <summary>The listeners as they were when Invoke began, so a listener may add or remove others.</summary>
+        /// <summary>The listeners as they were when Invoke began, so a listener may add others.</summary>
         internal Delegate[] Snapshot() => m_Listeners.ToArray();
     }
 }

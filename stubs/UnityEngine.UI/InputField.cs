@@ -15,10 +15,6 @@ namespace UnityEngine.UI
 
         public string text { get; set; } = string.Empty;
 
-        public SubmitEvent onEndEdit
-        {
-            get => m_OnEndEdit;
-            set => m_OnEndEdit = value;
-        }
+        public SubmitEvent onEndEdit => m_OnEndEdit;
     }
 }

@@ -17,11 +17,7 @@ namespace UnityEngine.UI
         public float minValue { get; set; } = 0f;
         public float maxValue { get; set; } = 1f;
 
-        public SliderEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
+        public SliderEvent onValueChanged => m_OnValueChanged;
 
         public float value
         {

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
         public static void LogError(object message) => Write("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
 
         /// <summary>Exceptions are printed even with the log off, so a failure is never hidden.</summary>
         public static void LogException(Exception exception) => Output("Exception: " + exception);

@@ -19,13 +19,9 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutine(this, routine);
-
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => EngineLoop.Invoke(this, methodName, time);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction

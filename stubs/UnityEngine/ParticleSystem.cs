@@ -1,5 +1,5 @@
 // Stand-in for Unity's ParticleSystem: holds its play state and main settings; no particles are made or drawn. After
-// Play it is alive for main.duration seconds of game time, or until Stop when main.loop is set.
+// Play it is alive for main.duration seconds of game time, or until Stop.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
@@ -32,12 +32,6 @@ namespace UnityEngine
                 set => m_System.m_Duration = value;
             }
 
-            public bool loop
-            {
-                get => m_System.m_Loop;
-                set => m_System.m_Loop = value;
-            }
-
             public MinMaxCurve startSizeX
             {
                 get => m_System.m_StartSizeX;
@@ -52,7 +46,6 @@ namespace UnityEngine
         }
 
         private float m_Duration = 5f;
-        private bool m_Loop;
         private MinMaxCurve m_StartSizeX = 1f;
         private MinMaxCurve m_StartSizeY = 1f;
         private bool m_Playing;
@@ -72,6 +65,6 @@ namespace UnityEngine
         {
         }
 
-        public bool IsAlive() => m_Playing && (m_Loop || Time.time - m_PlayedAt < m_Duration);
+        public bool IsAlive() => m_Playing && Time.time - m_PlayedAt < m_Duration;
     }
 }

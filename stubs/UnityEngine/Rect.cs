@@ -16,14 +16,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Vector2 size
-        {
-            get => new Vector2(width, height);
-            set
-            {
-                width = value.x;
-                height = value.y;
-            }
-        }
+        public Vector2 size => new Vector2(width, height);
     }
 }

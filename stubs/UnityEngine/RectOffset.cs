@@ -1,13 +1,10 @@
-// Stand-in for Unity's RectOffset: the left/right/top/bottom padding of a layout group.
+// Stand-in for Unity's RectOffset: the padding of a layout group (only its top is kept).
 namespace UnityEngine
 {
     [System.Serializable]
     public class RectOffset
     {
-        public int left { get; set; }
-        public int right { get; set; }
         public int top { get; set; }
-        public int bottom { get; set; }
 
         public RectOffset()
         {
@@ -15,10 +12,7 @@ namespace UnityEngine
 
         public RectOffset(int left, int right, int top, int bottom)
         {
-            this.left = left;
-            this.right = right;
             this.top = top;
-            this.bottom = bottom;
         }
     }
 }

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public enum SpriteDrawMode
     {
-        Simple = 0,
-        Sliced = 1,
-        Tiled = 2
+        Simple = 0
     }
 }

@@ -5,10 +5,6 @@ namespace UnityEngine
     {
         private readonly string m_Text;
 
-        public TextAsset() : this(string.Empty)
-        {
-        }
-
         public TextAsset(string text)
         {
             m_Text = text;

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
@@ -25,10 +24,8 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
         public byte[] bytes { get; }
         public string error { get; }
-        public bool isDone => true;
 
         public override bool keepWaiting => false;
     }
