@@ -172,9 +172,13 @@ namespace Host
             return false;
         }
 
-        /// <summary>Sets a PlayerPrefs value (an int when it reads as one) and saves it.</summary>
-        public static void Pref(string key, string value)
+        /// <summary>Sets a PlayerPrefs value (an int when it reads as one) and saves it; false for the secure save, which is not typed in.</summary>
+        public static bool Pref(string key, string value)
         {
+            if (key.StartsWith("Secure_", StringComparison.Ordinal))
+            {
+                return false;
+            }
             if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int number))
             {
                 PlayerPrefs.SetInt(key, number);
@@ -184,6 +188,7 @@ namespace Host
                 PlayerPrefs.SetString(key, value);
             }
             PlayerPrefs.Save();
+            return true;
         }
 
         /// <summary>Types text into the input field of that name, or the one labelled so, and ends the edit.</summary>
@@ -280,7 +285,16 @@ namespace Host
                     }
                     break;
                 case "pref":
-                    Pref(words[1], words[2]);
+                    if (!Pref(words[1], string.Join(" ", words, 2, words.Length - 2)))
+                    {
+                        Console.WriteLine("Refused: the secure save is not set by hand: " + words[1]);
+                    }
+                    break;
+                case "answer":
+                    if (!NativeToolkit.Answer(string.Join(" ", words, 1, words.Length - 1)))
+                    {
+                        Console.WriteLine("No dialog has the button: " + string.Join(" ", words, 1, words.Length - 1));
+                    }
                     break;
                 case "type":
                     if (!Type(words[1], string.Join(" ", words, 2, words.Length - 2)))

@@ -845,11 +845,10 @@ namespace DORLAVIA
         }
         private int[] ShuffleArray(int[] originArray)
         {
-            // Each slot is swapped only with a later one, never with itself, so no element can
-            // stay where it is. This is not a uniform shuffle.
+            // Each slot is swapped with itself or a later one: a uniform shuffle.
             for (int i = 0; i < originArray.Length - 1; i++)
             {
-                var newIndex = UnityEngine.Random.Range(i + 1, originArray.Length);
+                var newIndex = UnityEngine.Random.Range(i, originArray.Length);
                 var oldValue = originArray[i];
                 originArray[i] = originArray[newIndex];
                 originArray[newIndex] = oldValue;

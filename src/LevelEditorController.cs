@@ -81,8 +81,13 @@ namespace DORLAVIA
 		public LevelData NewEmptyLevel(string levelName)
 		{
 			Debug.Log ("a");
-			if (m_LevelData!=null && m_LevelData.ObsData.Length>0)
+			// A new level asset is made unless the loaded one is still empty.
+			if (m_LevelData==null || m_LevelData.ObsData.Length>0)
 			{
+				LevelData levelData = ScriptableObject.CreateInstance<LevelData> ();
+				levelData.ObsData = new ObstacleData[0];
+				UnityEditor.AssetDatabase.CreateAsset (levelData, "Assets/Resources/Level-2/" + levelName + ".asset");
+				SpawnLevel (levelData);
 			}
 			m_IsSpawn = true;
 			return m_LevelData;

@@ -399,9 +399,9 @@ namespace DORLAVIA
             m_StageClearAds.Init(m_StarUILock, m_StarUIUnlock);
             m_StageFailAds.Init();
 
-            // The level count is rounded down to a multiple of 4. For example, 103 levels gives
-            // 100 scroll cells.
-            int levelScrollRectLenth = m_ListLevelDatas.levelStates.Length / 4 * 4;
+            // The level count is rounded up to a multiple of 4. For example, 103 levels gives
+            // 104 scroll cells; a cell past the last level shows as locked.
+            int levelScrollRectLenth = (m_ListLevelDatas.levelStates.Length + 3) / 4 * 4;
 
             m_LevelsScrollRect.InitScroll(levelScrollRectLenth, m_GameProgress.BestPassLevel / 4 * 4);
 

@@ -25,9 +25,8 @@ namespace DORLAVIA
 
             else if (m_ListID.Count == 1)
             {
-                // With one id left, that last level is dropped and the rest are refilled, so the
-                // same level never comes up twice in a row. For example, with 3 levels and {2}
-                // left, the pool becomes {0, 1}.
+                // The last level of the pool is handed out, and the pool is refilled with the
+                // others, so no level comes twice in a row.
                 var single = m_ListID[0];
                 m_ListID.Clear();
                 for (int i = 0; i < allLevels.Length; i++)
@@ -37,6 +36,7 @@ namespace DORLAVIA
 
                     m_ListID.Add(i);
                 }
+                return allLevels[single];
             }
 
             var id = Random.Range(0, m_ListID.Count);

@@ -115,13 +115,6 @@ namespace DORLAVIA
             // passed to the laser group.
             exploseEffectGroup.SetConfig(m_LaserEffectConfig);
             listPosStaticObs=new List<int>();
-            // Builds the grid origin as the bottom edge of the play area collider, then lifts it
-            // by half a cell so row 0 sits centred in the bottom cell. m_GridSize is only computed
-            // in SpawnLevel, so at this point it still holds its default of zero unless set
-            // earlier.
-            m_ZeroPoint= m_PlayArea.transform.position+ (Vector3)m_PlayArea.offset;
-            m_ZeroPoint.y -= m_PlayArea.size.y*0.5f;
-            m_ZeroPoint.y += m_GridSize.y*0.5f;
         }
 
         public void BehaviourUpdate() { }
@@ -198,6 +191,11 @@ namespace DORLAVIA
             float realColumn = m_TotalColumn + (m_TotalColumn - 1) * m_Space + m_SpaceAtBorder* 2;
 
             m_GridSize = new Vector2(w / realColumn, h / realRow);
+            // Builds the grid origin as the bottom edge of the play area collider, then lifts it
+            // by half a cell so row 0 sits centred in the bottom cell.
+            m_ZeroPoint= m_PlayArea.transform.position+ (Vector3)m_PlayArea.offset;
+            m_ZeroPoint.y -= m_PlayArea.size.y*0.5f;
+            m_ZeroPoint.y += m_GridSize.y*0.5f;
 
             ObstacleData[] datas = m_LevelData.ObsData;
             int noRow = 0;

@@ -1,6 +1,9 @@
 using System;
 using Ads;
 using Facebook.Unity;
+using Net.Services.ABTest;
+using Net.Services.FB.LeaderBoard;
+using Net.Services.TimeServer;
 using Root;
 using UnityEngine;
 
@@ -86,7 +89,7 @@ namespace DORLAVIA
             m_DataNormal = new PrefsDataService("Normal_", json);
             m_DataSecure = new PrefsDataService("Secure_", json);
             m_ABTest = new ABTestService();
-            m_Score = new ScoreService(m_DataSecure);
+            m_Score = new ScoreService();
             m_TimeServer = new TimeServerService();
 
             m_Iap = new IapUnityModule(CreateIapConfig(), m_DataSecure);
@@ -127,13 +130,11 @@ namespace DORLAVIA
         }
 
         /// <summary>
-        /// Cheat mode turns off banners and interstitials.
+        /// Cheat mode switches the ad network to its test ads; only no-ads turns the ads off.
         /// </summary>
         public void SetActiveCheat()
         {
-            m_IsUseAds = false;
-            HideBannerBot();
-            HideBannerTop();
+            m_Ads = new AdNetwork(true);
         }
 
         /// <summary>

@@ -14,20 +14,6 @@ namespace CyrorenGame.Core
     }
 }
 
-namespace Net.Services.TimeServer
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace Net.Services.FB.LeaderBoard
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Purchasing
 {
     internal static class NamespaceMarker

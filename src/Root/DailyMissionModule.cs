@@ -91,12 +91,13 @@ namespace Root
 
         private DateTime LoadLastDay()
         {
-            // Read once and cached; with nothing stored the default is the current time, so the
-            // first run on a fresh install never resets.
+            // Read once and cached; with nothing stored the default is the current time, which
+            // is stored, so the first run on a fresh install never resets and a later day does.
             if (m_LastDay == null)
             {
                 DateTime dateTime = m_Data.GetObject<DateTime>(m_LastDayKey, DateTime.Now);
                 m_LastDay = dateTime;
+                m_Data.SetObject(m_LastDayKey, dateTime);
             }
 
             return m_LastDay.Value;
@@ -196,15 +197,15 @@ namespace Root
         {
             DateTime time = DateTime.Now;
             DateTime timeNextReset;
-            // The hour is fixed at 4 here rather than taken from m_HourChangeDay. Example: at
-            // 22:30 the next reset is 04:00 tomorrow, 19800 seconds away.
-            if (time.Hour < 4)
+            // Example: with m_HourChangeDay 4, at 22:30 the next reset is 04:00 tomorrow, 19800
+            // seconds away.
+            if (time.Hour < m_HourChangeDay)
             {
-                timeNextReset = time.Date.AddHours(4);
+                timeNextReset = time.Date.AddHours(m_HourChangeDay);
             }
             else
             {
-                timeNextReset = time.Date.AddDays(1).AddHours(4);
+                timeNextReset = time.Date.AddDays(1).AddHours(m_HourChangeDay);
             }
             return (uint)(timeNextReset - time).TotalSeconds;
         }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEvent and UnityEvent<T0>: Invoke calls every added listener in the order added.
+// Stand-in for Unity's UnityEvent and UnityEvent<T0>: Invoke calls every added listener in the order added; a listener's
+// exception is logged and the next listener is called.
 using System;
 
 namespace UnityEngine.Events
@@ -12,7 +13,7 @@ namespace UnityEngine.Events
         {
             foreach (Delegate call in Snapshot())
             {
-                ((UnityAction)call)();
+                Guard(() => ((UnityAction)call)());
             }
         }
     }
@@ -26,7 +27,7 @@ namespace UnityEngine.Events
         {
             foreach (Delegate call in Snapshot())
             {
-                ((UnityAction<T0>)call)(arg0);
+                Guard(() => ((UnityAction<T0>)call)(arg0));
             }
         }
     }

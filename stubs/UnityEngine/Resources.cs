@@ -37,6 +37,14 @@ namespace UnityEngine
         /// <summary>The file a JSON asset was read from (for the editor's AssetDatabase); null for a registered object.</summary>
         internal static string FileOf(Object asset) => s_Files.TryGetValue(asset, out string file) ? file : null;
 
+        /// <summary>A new JSON asset at that path (for the editor's AssetDatabase); returns its file.</summary>
+        internal static string AddFile(string path, Object asset)
+        {
+            path = Normalize(path);
+            s_Loaded[path] = asset;
+            return s_Files[asset] = Path.Combine(Root, path + ".json");
+        }
+
         public static void Register(string path, Object asset) => s_Loaded[Normalize(path)] = asset;
 
         public static T Load<T>(string path) where T : Object => Load(Normalize(path), typeof(T)) as T;

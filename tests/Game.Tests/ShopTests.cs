@@ -58,7 +58,8 @@ namespace Game.Tests
         {
             JObject saved = JObject.Parse(PlayerPrefs.GetString(key));
             edit?.Invoke(saved);
-            Pref(key, saved.ToString(Formatting.None));
+            PlayerPrefs.SetString(key, saved.ToString(Formatting.None));
+            PlayerPrefs.Save();
         }
 
         private static readonly DateTime Yesterday = DateTime.Now.AddDays(-1);

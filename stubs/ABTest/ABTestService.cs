@@ -1,10 +1,8 @@
+// Stand-in for the remote A/B test values: each is the PlayerPrefs int of the same key, 0 (the control group) when unset.
 using UnityEngine;
 
-namespace DORLAVIA
+namespace Net.Services.ABTest
 {
-    /// <summary>
-    /// A/B values: each is the PlayerPrefs int of the same key, 0 (the control group) when unset.
-    /// </summary>
     public class ABTestService
     {
         public int GetValue(string key)

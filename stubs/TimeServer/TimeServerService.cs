@@ -1,10 +1,8 @@
+// Stand-in for the time server the game asks for the current time: it answers at once with this machine's clock.
 using System;
 
-namespace DORLAVIA
+namespace Net.Services.TimeServer
 {
-    /// <summary>
-    /// The time server: it answers at once with this machine's clock.
-    /// </summary>
     public class TimeServerService
     {
         private DateTime m_TimeNow;

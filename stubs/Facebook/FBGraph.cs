@@ -1,12 +1,9 @@
+// Stand-in for Facebook's Graph API, asked for a player's info: there is no network, so the answer is built from what FB
+// offers here: the player's id once FB is initialized, an error before.
 using System;
-using Facebook.Unity;
 
-namespace DORLAVIA
+namespace Facebook.Unity
 {
-    /// <summary>
-    /// Graph API helper for the debug tools. The Facebook SDK here has no Graph call, so the answer
-    /// is built from what FB offers: the player's id once FB is initialized, an error before.
-    /// </summary>
     public static class FBGraph
     {
         private class GraphResult : IGraphResult
