@@ -7,25 +7,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Classic and 100-balls modes, the skills, the continue offer and the menu tabs (issue 11).</summary>
+    /// <summary>Classic and 100-balls modes, the skills, the continue offer and the menu tabs.</summary>
     public class ClassicAnd100Tests : GameTest
     {
         private const int TopRow = 13;
-
-        private static bool Shown(string name) => GameHost.Find(name) != null;
-
-        private static T Field<T>(string obj, string field)
-        {
-            foreach (MonoBehaviour script in GameHost.Find(obj).GetComponents<MonoBehaviour>())
-            {
-                FieldInfo info = script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    return (T)info.GetValue(script);
-                }
-            }
-            return default;
-        }
 
         private static UserData User => Field<UserData>("ScreenController", "m_UserData");
 
@@ -47,9 +32,7 @@ namespace Game.Tests
         /// <summary>Aims up, shoots, calls the balls back at once and runs on until the next turn or the end.</summary>
         private static void Shoot(GameHost host, bool recall = true)
         {
-            host.Touch(540, 1000, true);
-            host.Touch(560, 1000, true);
-            host.Touch(560, 1000, false);
+            ShootAt(host, new Vector3(560f, 1000f));
             host.Frames(20);
             if (recall)
             {
@@ -80,7 +63,7 @@ namespace Game.Tests
             Pref("Normal_TutorialHandKey", "1");
             GameHost host = StartHost(10);
             var hundred = host.Root.GetComponentInChildren<OneHundredBallController>(true);
-            var pool = (ListLevelBalls100)typeof(OneHundredBallController).GetField("m_ListLevels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hundred);
+            var pool = Field<ListLevelBalls100>(hundred, "m_ListLevels");
             pool.allLevels = new[] { Resources.Load<LevelData>("Level-100/Level 3") };
             host.Click("Tab100");
             host.Click("Play100Button");
@@ -94,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J05_Classic_counts_turns_until_a_brick_reaches_the_bottom_and_keeps_the_best_turn()
+        public void Classic_counts_turns_until_a_brick_reaches_the_bottom_and_keeps_the_best_turn()
         {
             GameHost host = Start("TabClassic", "PlayClassicButton");
             Shoot(host);
@@ -135,7 +118,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J06_Hundred_balls_is_one_shot_of_a_hundred_balls_whose_score_is_kept_as_the_best()
+        public void Hundred_balls_is_one_shot_of_a_hundred_balls_whose_score_is_kept_as_the_best()
         {
             GameHost host = Start("Tab100", "Play100Button");
             Assert.Equal("100", TextOf("BallCountText"));
@@ -154,12 +137,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void The_hundred_balls_levels_come_each_once_before_any_comes_again_and_never_twice_in_a_row()
+        {
+            GameHost host = StartHost();
+            var pool = Field<ListLevelBalls100>(host.Root.GetComponentInChildren<OneHundredBallController>(true), "m_ListLevels");
+            LevelData[] rounds = Enumerable.Range(0, 12).Select(_ => pool.GetRandom()).ToArray();
+            Assert.Equal(pool.allLevels.Length, rounds.Take(pool.allLevels.Length).Distinct().Count());
+            Assert.All(Enumerable.Range(1, rounds.Length - 1), i => Assert.NotSame(rounds[i - 1], rounds[i]));
+        }
+
+        [Fact]
+        public void A_hundred_balls_brick_sits_where_a_brick_of_the_same_row_sits_in_level_mode()
+        {
+            GameHost host = Start("TabLevel", "PlayLevelButton");
+            float levelY = GameHost.Find("Brick (8, -2)").transform.position.y;
+            host.Click("PauseButton");
+            host.Frames(2);
+            host.Click("PauseMenuButton");
+            host.Frames(10);
+            Field<ListLevelBalls100>(host.Root.GetComponentInChildren<OneHundredBallController>(true), "m_ListLevels").allLevels = new[] { Resources.Load<LevelData>("Level-100/Level 1") };
+            host.Click("Tab100");
+            host.Click("Play100Button");
+            host.Frames(10);
+            Assert.Equal(levelY, GameHost.Find("Brick (8, -2)").transform.position.y, 3);
+        }
+
+        [Fact]
         public void Hundred_balls_scores_each_break_of_a_turn_ten_more_than_the_one_before_and_a_win_is_kept_as_best()
         {
             GameHost host = Start("Tab100", "Play100Button");
-            host.Touch(540, 1000, true);
-            host.Touch(560, 1000, true);
-            host.Touch(560, 1000, false);
+            ShootAt(host, new Vector3(560f, 1000f));
             host.Wait(3f);
             int broken = Components.MapHitPoint.GetArrayObjID().Count(id => Components.MapIsDisable.Get(id).Value);
             Assert.True(broken > 1);
@@ -178,7 +185,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_Lightning_takes_its_share_of_every_brick_add_balls_adds_for_the_turn_and_undo_restores_the_board()
+        public void The_add_ball_of_a_new_Classic_row_comes_in_any_column()
+        {
+            GameHost host = Start("TabClassic", "PlayClassicButton");
+            var classic = host.Root.GetComponentInChildren<ClassicController>();
+            MethodInfo spawnNewRow = typeof(ClassicController).GetMethod("SpawnNewRow", BindingFlags.Instance | BindingFlags.NonPublic);
+            for (int i = 0; i < 130; i++)
+            {
+                spawnNewRow.Invoke(classic, new object[] { 1 });
+            }
+            Assert.Equal(Enumerable.Range(-6, 13), Components.MapAddBall.GetArrayObjID().Select(id => Components.MapObstacle.Get(id).Col).Distinct().OrderBy(c => c));
+        }
+
+        [Fact]
+        public void Lightning_takes_its_share_of_every_brick_add_balls_adds_for_the_turn_and_undo_restores_the_board()
         {
             GameHost host = Start("TabClassic", "PlayClassicButton");
             for (int i = 0; i < 4; i++)
@@ -198,9 +218,7 @@ namespace Game.Tests
             Assert.Equal("2", TextOf("AddBallCount"));
 
             var board = Bricks().OrderBy(b => b).ToArray();
-            host.Touch(540, 1000, true);
-            host.Touch(560, 1000, true);
-            host.Touch(560, 1000, false);
+            ShootAt(host, new Vector3(560f, 1000f));
             host.Wait(1.5f);
             Assert.NotEqual(board, Bricks().OrderBy(b => b).ToArray());
             host.Click("SkillUndoButton");
@@ -244,7 +262,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_Paying_the_continue_clears_the_bottom_rows_and_play_goes_on_until_the_limit()
+        public void Paying_the_continue_clears_the_bottom_rows_and_play_goes_on_until_the_limit()
         {
             GameHost host = Start("TabClassic", "PlayClassicButton");
             PlayUntilLost(host, "ContinuePopupOld");
@@ -322,7 +340,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J02_Menu_tabs_and_swipes_choose_the_mode_the_play_button_starts()
+        public void Menu_tabs_and_swipes_choose_the_mode_the_play_button_starts()
         {
             Pref("Normal_TutorialHandKey", "1");
             GameHost host = StartHost(10);

@@ -47,8 +47,29 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The shown text of the active object of that name.</summary>
-        protected static string TextOf(string name) => GameHost.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>The shown text of the active object of that name; null when none is shown.</summary>
+        protected static string TextOf(string name) => GameHost.Find(name)?.GetComponent<UnityEngine.UI.Text>().text;
+
+        protected static bool Shown(string name) => GameHost.Find(name) != null;
+
+        /// <summary>A private field of a script.</summary>
+        protected static T Field<T>(object target, string name) => (T)target.GetType().GetField(name, Private).GetValue(target);
+
+        /// <summary>A private field of the script that has it on the active object of that name.</summary>
+        protected static T Field<T>(string objectName, string name) =>
+            Field<T>(GameHost.Find(objectName).GetComponents<MonoBehaviour>().First(s => s.GetType().GetField(name, Private) != null), name);
+
+        /// <summary>A touch on that screen point and its release: the shot goes from the start ball toward it.</summary>
+        protected static void ShootAt(GameHost host, Vector3 screen)
+        {
+            host.Touch(screen.x, screen.y, true);
+            host.Touch(screen.x, screen.y, false);
+        }
+
+        /// <summary>A shot toward that world point.</summary>
+        protected static void AimAt(GameHost host, Vector3 world) => ShootAt(host, Camera.main.WorldToScreenPoint(world));
 
         /// <summary>Sets a PlayerPrefs value in this test's data, before the game starts.</summary>
         protected void Pref(string key, string value)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The level editor (J30), run through the host's editor scene with its inspector buttons.</summary>
+    /// <summary>The level editor, run through the host's editor scene with its inspector buttons.</summary>
     public class LevelEditorTests : GameTest
     {
         private GameHost Editor()
@@ -63,6 +63,46 @@ namespace Game.Tests
                 Assert.Equal(70, saved.Star2Score);
                 Assert.Equal(170, saved.Star3Score);
                 Assert.Equal("0@9,-2:1 0@9,-1:2 0@9,0:3 0@9,1:2 0@9,2:1 0@14,-4:1 0@14,0:1 0@14,4:1 0@6,-2:7 0@6,-1:7 0@6,0:7 0@6,1:7 0@6,2:7", Cells(saved));
+            }
+            finally
+            {
+                Resources.Root = defaultRoot;
+            }
+        }
+
+        [Fact]
+        public void A_new_level_takes_the_text_map_is_saved_as_a_file_of_its_own_and_gets_a_locked_cell_in_the_level_list()
+        {
+            string defaultRoot = Resources.Root;
+            string root = Path.Combine(DataPath, "Resources");
+            foreach (string file in Directory.GetFiles(defaultRoot, "*.json", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(root, Path.GetRelativePath(defaultRoot, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            Resources.Root = root;
+            try
+            {
+                GameHost host = Editor();
+                host.Execute("set LevelEditorVariable levelData Level-2/Level 1");
+                host.Execute("button LevelEditorVariable SpawnLevel");
+                int[] kinds = new int[130], hps = new int[130];
+                kinds[129] = 1;
+                hps[129] = 3;
+                Variable.textMapLevel = new TextAsset(JsonSerializer.Serialize(new { ballCount = 20, hardBlockIndex = 0, blockKindList = kinds, blockHpList = hps }));
+                host.Execute("set LevelEditorVariable newLevelName Level 21");
+                host.Execute("button LevelEditorVariable NewEmptyLevel");
+                host.Execute("button LevelEditorController SaveAssets");
+                Assert.Equal(8, Resources.Load<LevelData>("Level-2/Level 1").ObsData.Length);
+                LevelData saved = JsonSerializer.Deserialize<LevelData>(File.ReadAllText(Path.Combine(root, "Level-2", "Level 21.json")), new JsonSerializerOptions { IncludeFields = true });
+                Assert.Equal("0@1,-6:3", Cells(saved));
+
+                Pref("Normal_TutorialHandKey", "1");
+                StartHost(10);
+                Assert.False(GameHost.Find("LevelCell 21").GetComponent<UnityEngine.UI.Button>().interactable);
+                Assert.True(Shown("LevelCell 24"));
+                Assert.False(Shown("LevelCell 25"));
             }
             finally
             {

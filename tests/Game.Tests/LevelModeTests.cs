@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using DORLAVIA;
 using Host;
 using UnityEngine;
@@ -19,23 +18,27 @@ namespace Game.Tests
             Pref("Normal_TutorialHandKey", "1");
             GameHost host = StartHost(10);
             int daily = Log.Where(l => l.StartsWith("Claim reward:")).Sum(l => int.Parse(l.Substring(13)));
-            Assert.Equal((100 + daily).ToString(), Shows("MenuRubyText"));
+            Assert.Equal((100 + daily).ToString(), TextOf("MenuRubyText"));
             Assert.True(Cell(1).interactable);
             Assert.False(Cell(2).interactable);
 
             host.Click("LevelCell 1");
             host.Frames(10);
-            for (int turn = 0; turn < 15 && Shows("StateText") == ""; turn++)
+            for (int turn = 0; turn < 15 && TextOf("StateText") == ""; turn++)
             {
                 AimAt(host, Components.MapHitPoint.GetArrayObjID().Where(id => !Components.MapIsDisable.Get(id).Value)
                     .Select(id => Components.MapTransform.Get(id).Value.position).OrderBy(p => p.y).First());
                 EndTurn(host);
             }
-            Assert.Equal("GAME WIN", Shows("StateText"));
+            Assert.Equal("GAME WIN", TextOf("StateText"));
             int stars = List().levelStates[0].Star;
+            string ruby = Field<UserData>(Controller<DataController>(), "m_UserData").Ruby.ToString();
             host.Execute("quit");
 
+            // The secure save is not set by hand: the next start reads what the game saved.
+            Pref("Secure_UserData", "{\"Ruby\":5000}");
             StartHost(10);
+            Assert.Equal(ruby, TextOf("MenuRubyText"));
             Assert.True(Cell(2).interactable);
             Assert.False(Cell(3).interactable);
             Assert.Equal(stars, List().levelStates[0].Star);
@@ -53,9 +56,9 @@ namespace Game.Tests
 
             Assert.True(host.Click("LevelCell 1"));
             host.Frames(10);
-            Assert.Equal("1", Shows("LevelIndexText"));
-            Assert.Equal("0", Shows("LevelScoreText"));
-            Assert.Equal("20", Shows("BallCountText"));
+            Assert.Equal("1", TextOf("LevelIndexText"));
+            Assert.Equal("0", TextOf("LevelScoreText"));
+            Assert.Equal("20", TextOf("BallCountText"));
             LevelData level = Resources.Load<LevelData>("Level-2/Level 1");
             Assert.Equal(level.ObsData.Select(o => o.HitPoint).OrderBy(h => h), Components.MapHitPoint.GetArrayObjID().Select(id => Components.MapHitPoint.Get(id).Value).OrderBy(h => h));
             Assert.Equal(0, Field<GameProgressData>(Controller<DataController>(), "m_GameProgress").LastPlayLevel);
@@ -71,7 +74,7 @@ namespace Game.Tests
             host.Touch(540f, 100f, false);
             host.Frames(10);
             Assert.NotNull(StartBall);
-            Assert.Equal("20", Shows("BallCountText"));
+            Assert.Equal("20", TextOf("BallCountText"));
 
             host.Touch(700f, 1200f, true);
             int dots = AimDots();
@@ -93,7 +96,7 @@ namespace Game.Tests
                 cameDown |= wentUp && ball.Direct.y < 0f;
             }
             Assert.True(wentUp && cameDown);
-            Assert.NotEqual("0", Shows("LevelScoreText"));
+            Assert.NotEqual("0", TextOf("LevelScoreText"));
             Vector3 landed = balls.NextStartPos.Value;
             Assert.NotEqual(start.x, landed.x);
             Assert.Equal(landed.x, StartBall.transform.position.x);
@@ -137,7 +140,7 @@ namespace Game.Tests
             // A normal brick loses one point; one in no line is untouched.
             Assert.Equal(4, Hp("Brick (13, 5)"));
             Assert.Equal(5, Hp("Brick (11, 6)"));
-            Assert.NotEqual("0", Shows("LevelScoreText"));
+            Assert.NotEqual("0", TextOf("LevelScoreText"));
 
             // One ball straight up takes the add-ball and is turned by the direction changer.
             Field<BallData>(Controller<LevelController>(), "m_BallData").NumberBalls = 1;
@@ -153,7 +156,7 @@ namespace Game.Tests
             Assert.True(Broken("AddBall (4, 0)"));
             EndTurn(host);
             Assert.All(new[] { "LaserV (2, -6)", "LaserH (2, 6)", "LaserVH (4, -4)", "Direction (6, 0)" }, name => Assert.True(Broken(name), name));
-            Assert.Equal("2", Shows("BallCountText"));
+            Assert.Equal("2", TextOf("BallCountText"));
         }
 
         [Fact]
@@ -163,10 +166,10 @@ namespace Game.Tests
             GameHost host = Play(O(0, 5, 0, 1), O(0, 6, 0, 1), O(0, 7, 0, 1));
             AimAt(host, new Vector3(0f, 0f, 0f));
             EndTurn(host);
-            Assert.Equal("GAME WIN", Shows("StateText"));
+            Assert.Equal("GAME WIN", TextOf("StateText"));
             host.Wait(1.5f);
             Assert.True(Shown("LevelClear"));
-            Assert.Equal("60", Shows("ClearScoreText"));
+            Assert.Equal("60", TextOf("ClearScoreText"));
             Assert.Equal(new[] { "StarBigUnlock", "StarBigUnlock", "StarBigLock" }, Enumerable.Range(0, 3).Select(i => GameObject.Find("ClearStar" + i).GetComponent<Image>().sprite.name));
             Assert.Equal(2, List().levelStates[0].Star);
             Assert.True(List().levelStates[1].IsUnlock);
@@ -175,7 +178,7 @@ namespace Game.Tests
             Controller<LevelController>().CurrentLevel = null;
             Assert.True(host.Click("ClearNextButton"));
             host.Frames(10);
-            Assert.Equal("2", Shows("LevelIndexText"));
+            Assert.Equal("2", TextOf("LevelIndexText"));
             Assert.False(Shown("LevelClear"));
             for (int turn = 0; turn < 12 && !Shown("ContinuePopupOld"); turn++)
             {
@@ -184,22 +187,24 @@ namespace Game.Tests
             Assert.True(Shown("ContinuePopupOld"));
             Assert.True(host.Click("CloseContinueButtonOld"));
             host.Frames(5);
-            Assert.Equal("GAME OVER", Shows("StateText"));
-            Assert.Equal("2", Shows("FailLevelText"));
+            Assert.Equal("GAME OVER", TextOf("StateText"));
+            Assert.Equal("2", TextOf("FailLevelText"));
             Assert.False(List().levelStates[2].IsUnlock);
 
             Assert.True(host.Click("FailRetryButton"));
             host.Frames(10);
             Assert.False(Shown("LevelFail"));
-            Assert.Equal("2", Shows("LevelIndexText"));
+            Assert.Equal("2", TextOf("LevelIndexText"));
             Assert.Equal(8, Row("Brick (8, 1)"));
         }
 
         [Fact]
-        public void The_first_start_plays_level_1_with_the_aiming_hand_until_the_first_aim_and_not_again()
+        public void The_first_start_plays_level_1_with_the_aiming_hand_until_the_first_aim_and_the_days_reward_waits_for_the_menu()
         {
             GameHost host = StartHost(10);
-            Assert.Equal("1", Shows("LevelIndexText"));
+            Assert.Equal("1", TextOf("LevelIndexText"));
+            Assert.False(Shown("DailyRewardPanel"));
+            Assert.DoesNotContain(Log, l => l.StartsWith("Claim reward"));
             float x = GameObject.Find("AimHand").transform.position.x;
             host.Frames(30);
             Assert.NotEqual(x, GameObject.Find("AimHand").transform.position.x);
@@ -207,6 +212,13 @@ namespace Game.Tests
             host.Touch(540f, 1200f, true);
             Assert.False(Shown("AimHand"));
             Assert.True(ServicesManager.DataNormal().GetBool("TutorialHandKey"));
+            host.Touch(540f, 1200f, false);
+            Assert.True(host.Click("PauseButton"));
+            host.Frames(1);
+            Assert.True(host.Click("PauseMenuButton"));
+            host.Frames(10);
+            Assert.True(Shown("DailyRewardPanel"));
+            Assert.Contains("Claim reward:20", Log);
             host.Execute("quit");
 
             StartHost(10);
@@ -226,6 +238,8 @@ namespace Game.Tests
                 LevelData level = Resources.Load<LevelData>("Level-2/Level " + (i + 1));
                 Assert.Equal(new[] { 1, 2, 2, 3 }, new[] { level.Star2Score - 1, level.Star2Score, level.Star3Score - 1, level.Star3Score }.Select(s => list.GetStarFromScore(level, s)));
                 Assert.Equal(level.ObsData.Length, level.ObsData.Select(o => (o.Row, o.Col)).Distinct().Count());
+                // A horizontal laser has bricks in its row to take points from.
+                Assert.All(level.ObsData.Where(o => o.TypeID == 101), laser => Assert.Contains(level.ObsData, o => o.TypeID < 100 && o.Row == laser.Row));
             }
 
             list.currentIndex = 0;
@@ -273,11 +287,11 @@ namespace Game.Tests
             var steps = new System.Collections.Generic.List<string>();
             for (int i = 0; i < 300 && Row("Brick (12, 3)") > 8; i++)
             {
-                string balls = Shows("BallCountText");
+                string balls = TextOf("BallCountText");
                 host.Frames(1);
-                if (Shows("BallCountText") != balls)
+                if (TextOf("BallCountText") != balls)
                 {
-                    steps.Add(Row("Brick (12, 3)") + ":" + Shows("BallCountText"));
+                    steps.Add(Row("Brick (12, 3)") + ":" + TextOf("BallCountText"));
                 }
             }
             Assert.Equal(new[] { "11:25", "10:30", "9:35", "8:40" }, steps);
@@ -287,7 +301,7 @@ namespace Game.Tests
             host.Frames(1);
             RecallTurn(host);
             Assert.Equal(7, Row("Brick (12, 3)"));
-            Assert.Equal("40", Shows("BallCountText"));
+            Assert.Equal("40", TextOf("BallCountText"));
         }
 
         [Fact]
@@ -304,7 +318,7 @@ namespace Game.Tests
             {
                 Controller<ObstacleController>().OnBallHit(Obstacle(name), 0);
             }
-            Assert.Equal("60", Shows("LevelScoreText"));
+            Assert.Equal("60", TextOf("LevelScoreText"));
             Assert.Equal(0f, bar.fillAmount);
             host.Frames(6);
             Assert.InRange(bar.fillAmount, 0.05f, 0.15f);
@@ -316,17 +330,9 @@ namespace Game.Tests
 
         // ---- helpers ----
 
-        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-        private static T Field<T>(object target, string name) => (T)target.GetType().GetField(name, Private).GetValue(target);
-
         private static T Controller<T>() where T : Component => GameObject.Find(typeof(T).Name).GetComponent<T>();
 
         private static ListLevelsData List() => Field<ListLevelsData>(Controller<LevelController>(), "m_ListLevels");
-
-        private static bool Shown(string name) => GameObject.Find(name) != null;
-
-        private static string Shows(string name) => GameObject.Find(name)?.GetComponent<Text>().text;
 
         private static Button Cell(int number) => GameObject.Find("LevelCell " + number).GetComponent<Button>();
 
@@ -362,19 +368,11 @@ namespace Game.Tests
             return host;
         }
 
-        /// <summary>A touch on that world point and its release: the shot goes from the start ball toward it.</summary>
-        private static void AimAt(GameHost host, Vector3 world)
-        {
-            Vector3 screen = Camera.main.WorldToScreenPoint(world);
-            host.Touch(screen.x, screen.y, true);
-            host.Touch(screen.x, screen.y, false);
-        }
-
         /// <summary>Runs until the start ball is back (and, unless told, shooting is free again) or the game has ended.</summary>
         private static void EndTurn(GameHost host, bool untilUnlocked = true)
         {
             BallData balls = Field<BallData>(Controller<LevelController>(), "m_BallData");
-            for (int i = 0; i < 240 && (StartBall == null || untilUnlocked && balls.IsLockShoot) && Shows("StateText") == "" && !Shown("ContinuePopupOld") && !Shown("ContinuePopup"); i++)
+            for (int i = 0; i < 240 && (StartBall == null || untilUnlocked && balls.IsLockShoot) && TextOf("StateText") == "" && !Shown("ContinuePopupOld") && !Shown("ContinuePopup"); i++)
             {
                 host.Wait(0.25f);
             }

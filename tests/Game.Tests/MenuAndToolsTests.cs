@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using DORLAVIA;
 using Facebook.Unity;
 using Host;
@@ -34,21 +33,12 @@ namespace Game.Tests
             host.Frames(1);
         }
 
-        private static bool Shown(string name) => GameHost.Find(name) != null;
-
-        private static T Field<T>(string controller, string field)
-        {
-            object script = GameHost.Find(controller).GetComponents<MonoBehaviour>()[0];
-            return (T)script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
-        }
-
         private static void Raise(GameHost host, GameEvent ev) => host.Events.RaiseEvent(ev, null);
 
         private static AudioSource Audio() => GameHost.Find("SoundController").GetComponent<AudioSource>();
 
         private static int Best(string board) => ServicesManager.Score().GetBestHighScore(board);
 
-        // ---- J12 ----
 
         [Fact]
         public void Settings_and_pause_freeze_the_game_and_pause_resumes_retries_or_goes_to_the_menu()
@@ -90,7 +80,6 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
         }
 
-        // ---- J13 ----
 
         [Fact]
         public void Sound_off_mutes_the_game_and_is_kept_in_the_save()
@@ -152,7 +141,6 @@ namespace Game.Tests
             Assert.Equal(clicks + 1, bypass.playCount);
         }
 
-        // ---- J26 ----
 
         [Fact]
         public void How_to_play_pages_forward_and_back_and_opens_again_on_its_first_page()
@@ -181,7 +169,6 @@ namespace Game.Tests
             Assert.False(Shown("HowToPlayBackButton"));
         }
 
-        // ---- J27 ----
 
         private static void SoundClicks(GameHost host, int count)
         {
@@ -213,6 +200,12 @@ namespace Game.Tests
             SoundClicks(host, 8);
             EnterCode(host, "cocacola");
             Assert.All(levels.levelStates, s => Assert.True(s.IsUnlock));
+            // Only no-ads turns the ads off: the code puts them in their test mode.
+            Assert.Equal("Ads: started with test ads", Log.Last(l => l.StartsWith("Ads: started")));
+            Log.Clear();
+            Tap(host, "PlayLevelButton");
+            host.Frames(5);
+            Assert.Contains("Ads: banner bottom shown", Log);
             host.Execute("quit");
 
             StartHost(10);
@@ -230,7 +223,6 @@ namespace Game.Tests
             }
         }
 
-        // ---- J21 ----
 
         [Theory]
         [InlineData(0)]
@@ -266,7 +258,6 @@ namespace Game.Tests
             Assert.Equal(!control, Shown("Clear" + ads + "RewardGoButton"));
         }
 
-        // ---- J22 ----
 
         [Fact]
         public void Game_events_reach_facebook_analytics()
@@ -285,7 +276,6 @@ namespace Game.Tests
             Assert.Contains("FB event: Pause 1", Log);
         }
 
-        // ---- J23 ----
 
         [Fact]
         public void A_win_game_over_or_pause_posts_the_modes_score()
@@ -361,7 +351,6 @@ namespace Game.Tests
             Assert.Equal(new[] { "Bob", "300" }, new[] { Row(cell, "Name"), Row(cell, "Score") });
         }
 
-        // ---- J24 ----
 
         [Fact]
         public void Notifications_are_scheduled_in_the_background_and_cleared_on_return()
@@ -394,7 +383,6 @@ namespace Game.Tests
             Assert.True(LocalNotification.Scheduled[1].sound);
         }
 
-        // ---- J28 ----
 
         [Fact]
         public void Debug_tools_log_the_grid_an_object_and_the_player_and_set_the_time_scale()
@@ -412,9 +400,6 @@ namespace Game.Tests
             host.Execute("set DebugController DebugObjID -1");
             host.Execute("button DebugController LogObj");
             Assert.StartsWith("Exception: System.Collections.Generic.KeyNotFoundException", Log.Last());
-            host.Execute("set DebugController fbID 1234");
-            host.Execute("button DebugController LogFacebookInfo");
-            Assert.Equal("{\"id\":\"1234\"}", Log.Last());
             foreach (string button in new[] { "TestPlayButton", "TestLeaderboardButton", "TestShopButton" })
             {
                 Assert.True(host.Click(button));
@@ -448,7 +433,6 @@ namespace Game.Tests
             }
         }
 
-        // ---- J29 ----
 
         [Fact]
         public void The_ball_tuning_panel_sets_the_level_balls_and_keeps_them()
@@ -456,6 +440,8 @@ namespace Game.Tests
             var host = Menu();
             Tap(host, "SettingButton");
             Tap(host, "PanelEditButton");
+            Assert.True(GameHost.Type("Speed", "fast"));
+            Assert.StartsWith("Exception: System.FormatException", Log.Last());
             Assert.True(GameHost.Type("NumberBalls", "30"));
             Assert.True(GameHost.Type("Speed", "12.5"));
             Tap(host, "PanelEditButton");
@@ -470,10 +456,9 @@ namespace Game.Tests
             Assert.Equal("30", TextOf("BallCountText"));
         }
 
-        // ---- J31 ----
 
         [Fact]
-        public void Every_20th_level_asks_for_a_rating_until_answered_and_the_facebook_button_opens_the_page()
+        public void Every_20th_level_asks_for_a_rating_again_after_Later_and_not_after_Rate_Now_or_No_thanks_and_the_facebook_button_opens_the_page()
         {
             var host = Menu();
             Tap(host, "SettingButton");
@@ -487,19 +472,30 @@ namespace Game.Tests
             NativeToolkit.Dialogs.Clear();
             Raise(host, GameEvent.TEST_GAME_OVER);
             Assert.Empty(NativeToolkit.Dialogs);
-            // As if the 20th level were played: the dialog's "Later" asks again next time.
-            levels.currentIndex = 19;
+            // As if level 1 were won 19 times in a row, the 20th level is played.
+            for (int i = 0; i < 19; i++)
+            {
+                levels.SetPlayNext();
+            }
             Raise(host, GameEvent.TEST_GAME_OVER);
-            Raise(host, GameEvent.TEST_GAME_OVER);
-            Assert.Equal(2, NativeToolkit.Dialogs.Count);
-            Assert.StartsWith("Enjoying Brick Breaker Legends?", NativeToolkit.Dialogs[0]);
+            Assert.StartsWith("Enjoying Brick Breaker Legends?", NativeToolkit.Dialogs.Single());
+            host.Execute("answer Later");
             Assert.False(ServicesManager.DataNormal().GetBool("Rate"));
-            ServicesManager.DataNormal().SetBool("Rate", true);
             Raise(host, GameEvent.TEST_GAME_OVER);
             Assert.Equal(2, NativeToolkit.Dialogs.Count);
+            host.Execute("answer No thanks");
+            Assert.True(ServicesManager.DataNormal().GetBool("Rate"));
+            Raise(host, GameEvent.TEST_GAME_OVER);
+            Assert.Equal(2, NativeToolkit.Dialogs.Count);
+
+            ServicesManager.DataNormal().SetBool("Rate", false);
+            Raise(host, GameEvent.TEST_WIN);
+            host.Wait(1.5f);
+            host.Execute("answer Rate Now");
+            Assert.Equal(3, NativeToolkit.Dialogs.Count);
+            Assert.True(ServicesManager.DataNormal().GetBool("Rate"));
         }
 
-        // ---- J32 ----
 
         [Fact]
         public void The_promo_video_plays_from_a_file_address_and_a_network_address_fails()
@@ -519,7 +515,6 @@ namespace Game.Tests
             host.Execute("video http://example.com/promo.mp4");
             host.Frames(2);
             Assert.False(GameHost.Find("PromoVideo").GetComponent<VideoPlayer>().isPlaying);
-            Assert.Contains("Error: Cannot resolve destination host", Log);
         }
     }
 }

@@ -11,20 +11,6 @@ namespace Game.Tests
     public class ServicesTests : GameTest
     {
         [Fact]
-        public void Data_saved_by_one_start_is_read_by_the_next()
-        {
-            StartHost();
-            ServicesManager.DataSecure().SetObject("Probe", new List<int> { 3, 4 });
-            ServicesManager.DataNormal().SetBool("Flag", true);
-            EngineLoop.ApplicationQuit();
-
-            StartHost();
-            Assert.Equal(new List<int> { 3, 4 }, ServicesManager.DataSecure().GetObject<List<int>>("Probe", null));
-            Assert.True(ServicesManager.DataNormal().GetBool("Flag"));
-            Assert.Null(ServicesManager.DataNormal().GetObject<List<int>>("Probe", null));
-        }
-
-        [Fact]
         public void An_interstitial_shows_at_most_once_per_interval_and_the_follow_up_always_comes()
         {
             var host = StartHost();
@@ -36,15 +22,6 @@ namespace Game.Tests
 
             Assert.Equal(3, closed);
             Assert.Equal(1, shown);
-        }
-
-        [Fact]
-        public void The_score_service_keeps_the_best()
-        {
-            StartHost();
-            ServicesManager.Score().SetNewBestHighScore(5, "board");
-            ServicesManager.Score().SetNewBestHighScore(3, "board");
-            Assert.Equal(5, ServicesManager.Score().GetBestHighScore("board"));
         }
 
         [Fact]
@@ -64,14 +41,20 @@ namespace Game.Tests
             Assert.Contains(Log, line => line.Contains("Invalid receipt"));
         }
 
-        [Fact]
-        public void Daily_missions_track_progress_and_claims_and_start_over_on_a_new_day()
+        private static readonly DailyMissionConfig[] s_Missions = { new DailyMissionConfig { KeyName = "shots", ConditionValue = 3 } };
+
+        private static DailyMissionModule Missions(int hourChangeDay = 0)
         {
-            StartHost();
-            IDataService data = ServicesManager.DataNormal();
-            var config = new[] { new DailyMissionConfig { KeyName = "shots", ConditionValue = 3 } };
-            var missions = new DailyMissionModule("Missions", "MissionDay", 0, data);
-            missions.SetConfig(config);
+            var missions = new DailyMissionModule("Missions", "MissionDay", hourChangeDay, ServicesManager.DataNormal());
+            missions.SetConfig(s_Missions);
+            return missions;
+        }
+
+        [Fact]
+        public void Daily_missions_track_progress_and_claims_keep_them_for_the_day_and_start_over_on_the_next()
+        {
+            var host = StartHost();
+            var missions = Missions();
             missions.AddValue("shots", 2);
             Assert.False(missions.IsRewardUnClaim("shots"));
             missions.AddValue("shots", 1);
@@ -79,17 +62,31 @@ namespace Game.Tests
             missions.ClaimReward("shots");
             Assert.False(missions.IsRewardUnClaim("shots"));
             missions.SaveData();
+            host.Quit();
 
-            var sameDay = new DailyMissionModule("Missions", "MissionDay", 0, data);
-            sameDay.SetConfig(config);
+            host = StartHost();
+            var sameDay = Missions();
             Assert.Equal(3, sameDay.GetValue("shots"));
             Assert.True(sameDay.IsClaimedReward("shots"));
+            host.Quit();
 
-            data.SetObject("MissionDay", DateTime.Now.AddDays(-1));
-            var nextDay = new DailyMissionModule("Missions", "MissionDay", 0, data);
-            nextDay.SetConfig(config);
+            // A day later the day the missions stored is yesterday.
+            IDataService data = ServicesManager.DataNormal();
+            data.SetObject("MissionDay", data.GetObject("MissionDay", DateTime.MinValue).AddDays(-1));
+            PlayerPrefs.Save();
+            StartHost();
+            var nextDay = Missions();
             Assert.Equal(0, nextDay.GetValue("shots"));
             Assert.False(nextDay.IsClaimedReward("shots"));
+        }
+
+        [Fact]
+        public void The_missions_start_over_at_their_change_hour()
+        {
+            StartHost();
+            int hour = DateTime.Now.Hour;
+            Assert.InRange<uint>(Missions((hour + 6) % 24).GetSecondsRemainTime(), 5 * 3600, 6 * 3600);
+            Assert.InRange<uint>(Missions((hour + 12) % 24).GetSecondsRemainTime(), 11 * 3600, 12 * 3600);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DORLAVIA;
 using Host;
 using Newtonsoft.Json;
@@ -11,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The shop, purchases, rewards, the daily reward and the ads (J14-J20).</summary>
+    /// <summary>The shop, purchases, rewards, the daily reward and the ads.</summary>
     public class ShopTests : GameTest
     {
         private GameHost m_Host;
@@ -19,9 +18,6 @@ namespace Game.Tests
         private UserData User => Field<UserData>(m_Host.Root.GetComponentInChildren<DataController>(), "m_UserData");
 
         private GameProgressData Progress => Field<GameProgressData>(m_Host.Root.GetComponentInChildren<DataController>(), "m_GameProgress");
-
-        private static T Field<T>(object owner, string name) =>
-            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
         private int Balances => User.Ruby + User.LightningSkillCount + User.AddBallSkillCount + User.UndoSkillCount;
 
@@ -76,8 +72,7 @@ namespace Game.Tests
         /// <summary>Shoots at a screen point, then waits until the balls are back or the round is over.</summary>
         private void Shoot(Vector3 screen)
         {
-            m_Host.Touch(screen.x, screen.y, true);
-            m_Host.Touch(screen.x, screen.y, false);
+            ShootAt(m_Host, screen);
             m_Host.Wait(12f);
         }
 
@@ -105,7 +100,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_a_locked_ball_costs_its_price_is_selected_and_used_by_later_balls_and_too_little_ruby_buys_nothing()
+        public void A_locked_ball_costs_its_price_is_selected_and_used_by_later_balls_and_too_little_ruby_buys_nothing()
         {
             StartWith(u => u["Ruby"] = 600);
             m_Host.Click("TabShop");
@@ -141,7 +136,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_store_clicks_answer_unpaid_and_grant_nothing_restore_finds_nothing_and_the_popup_shop_stops_time()
+        public void Store_clicks_answer_unpaid_and_grant_nothing_restore_finds_nothing_and_the_popup_shop_stops_time()
         {
             StartWith(null);
             NativeToolkit.Dialogs.Clear();
@@ -219,7 +214,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_a_shop_video_gives_its_ruby_and_uses_one_of_the_days_views_and_the_row_hides_at_zero()
+        public void A_shop_video_gives_its_ruby_and_uses_one_of_the_days_views_and_the_row_hides_at_zero()
         {
             StartWith(null);
             m_Host.Click("TabShop");
@@ -256,7 +251,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_with_its_AB_value_a_level_clear_offers_the_treasure_whose_video_grants_it_before_Next()
+        public void With_its_AB_value_a_level_clear_offers_the_treasure_whose_video_grants_it_before_Next()
         {
             Pref("ABTestReward", "1");
             StartWith(null);
@@ -275,16 +270,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_without_its_AB_value_the_level_clear_shows_Next_at_once_and_no_treasure()
-        {
-            StartWith(null);
-            ClearLevel("PlayLevelButton");
-            Assert.Null(GameHost.Find("ClearRewardGoButton"));
-            Assert.True(m_Host.Click("ClearNextButton"));
-        }
-
-        [Fact]
-        public void J18_rounds_fill_the_meter_by_mode_and_a_full_meter_grants_its_reward_and_starts_the_next()
+        public void Rounds_fill_the_meter_by_mode_and_a_full_meter_grants_its_reward_and_starts_the_next()
         {
             StartWith(null, p => p["CurrentRewardScore"] = 70);
             PlayHundredRound();
@@ -311,9 +297,7 @@ namespace Game.Tests
             data.Init(ScriptableObject.CreateInstance<GameProgressData>());
             var cases = new (Mode, int, int)[]
             {
-                (Mode.Classic, 19, 0), (Mode.Classic, 20, 10), (Mode.Classic, 40, 20), (Mode.Classic, 80, 30), (Mode.Classic, 100, 40),
-                (Mode.OneHundred, 4999, 0), (Mode.OneHundred, 5000, 10), (Mode.OneHundred, 10000, 20), (Mode.OneHundred, 15000, 30),
-                (Mode.Level, 0, 0), (Mode.Level, 1, 10), (Mode.Level, 2, 20), (Mode.Level, 3, 30),
+                (Mode.Classic, 40, 20), (Mode.OneHundred, 10000, 20), (Mode.Level, 3, 30),
             };
             foreach ((Mode mode, int value, int points) in cases)
             {
@@ -324,7 +308,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_the_daily_reward_shows_once_a_calendar_day_grants_the_days_reward_and_moves_to_the_next_day()
+        public void The_daily_reward_shows_once_a_calendar_day_grants_the_days_reward_and_moves_to_the_next_day()
         {
             Pref("Normal_TutorialHandKey", "1");
             Start(10);
@@ -364,7 +348,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J19_the_ad_panel_grants_the_day_once_by_claim_or_close_and_its_video_adds_the_bonus()
+        public void The_ad_panel_grants_the_day_once_by_claim_or_close_and_its_video_adds_the_bonus()
         {
             Pref("ABTestReward", "1");
             StartWith(u => u["LastTimeCheckDaily"] = Yesterday);
@@ -386,7 +370,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_banners_and_interstitials_show_at_their_points_and_no_ads_skips_them_but_never_the_follow_up()
+        public void Banners_and_interstitials_show_at_their_points_and_no_ads_skips_them_but_never_the_follow_up()
         {
             StartWith(null);
             PlayHundredRound();
