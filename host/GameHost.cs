@@ -291,9 +291,10 @@ namespace Host
                     }
                     break;
                 case "answer":
-                    if (!NativeToolkit.Answer(string.Join(" ", words, 1, words.Length - 1)))
+                    string answer = string.Join(" ", words, 1, words.Length - 1);
+                    if (!NativeToolkit.Answer(answer))
                     {
-                        Console.WriteLine("No dialog has the button: " + string.Join(" ", words, 1, words.Length - 1));
+                        Console.WriteLine("No dialog has the button: " + answer);
                     }
                     break;
                 case "type":

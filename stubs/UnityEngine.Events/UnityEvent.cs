@@ -13,7 +13,7 @@ namespace UnityEngine.Events
         {
             foreach (Delegate call in Snapshot())
             {
-                Guard(() => ((UnityAction)call)());
+                EngineLoop.Guard(() => ((UnityAction)call)());
             }
         }
     }
@@ -27,7 +27,7 @@ namespace UnityEngine.Events
         {
             foreach (Delegate call in Snapshot())
             {
-                Guard(() => ((UnityAction<T0>)call)(arg0));
+                EngineLoop.Guard(() => ((UnityAction<T0>)call)(arg0));
             }
         }
     }

@@ -13,18 +13,5 @@ namespace UnityEngine.Events
 
         /// <summary>The listeners as they were when Invoke began, so a listener may add others.</summary>
         internal Delegate[] Snapshot() => m_Listeners.ToArray();
-
-        /// <summary>Calls one listener; its exception is logged, as the player does, and does not reach the caller.</summary>
-        internal static void Guard(Action call)
-        {
-            try
-            {
-                call();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
     }
 }

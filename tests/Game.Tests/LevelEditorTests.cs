@@ -29,16 +29,31 @@ namespace Game.Tests
 
         private static ObstacleData Obs(int type, int row, int col, int hp) => new ObstacleData { TypeID = type, Row = row, Col = col, HitPoint = hp };
 
+        private static readonly string s_GameResources = Resources.Root;
+
+        /// <summary>The game's Resources copied into this test's folder and read from there, so the editor saves into the copy.</summary>
+        private string OwnResources()
+        {
+            string root = Path.Combine(DataPath, "Resources");
+            foreach (string file in Directory.GetFiles(s_GameResources, "*.json", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(root, Path.GetRelativePath(s_GameResources, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            Resources.Root = root;
+            return root;
+        }
+
+        private static LevelData Saved(string root, string level) =>
+            JsonSerializer.Deserialize<LevelData>(File.ReadAllText(Path.Combine(root, "Level-2", level + ".json")), new JsonSerializerOptions { IncludeFields = true });
+
         private static string Cells(LevelData level) => string.Join(" ", level.ObsData.Select(o => o.TypeID + "@" + o.Row + "," + o.Col + ":" + o.HitPoint));
 
         [Fact]
         public void The_editor_spawns_a_level_edits_it_and_saves_it_to_its_file()
         {
-            string defaultRoot = Resources.Root;
-            string root = Path.Combine(DataPath, "Resources");
-            Directory.CreateDirectory(Path.Combine(root, "Level-2"));
-            File.Copy(Path.Combine(defaultRoot, "Level-2", "Level 1.json"), Path.Combine(root, "Level-2", "Level 1.json"));
-            Resources.Root = root;
+            string root = OwnResources();
             try
             {
                 GameHost host = Editor();
@@ -59,29 +74,21 @@ namespace Game.Tests
                 Assert.Contains("\"Star2Score\": 60", File.ReadAllText(Path.Combine(root, "Level-2", "Level 1.json")));
 
                 host.Execute("button LevelEditorController SaveAssets");
-                LevelData saved = JsonSerializer.Deserialize<LevelData>(File.ReadAllText(Path.Combine(root, "Level-2", "Level 1.json")), new JsonSerializerOptions { IncludeFields = true });
+                LevelData saved = Saved(root, "Level 1");
                 Assert.Equal(70, saved.Star2Score);
                 Assert.Equal(170, saved.Star3Score);
                 Assert.Equal("0@9,-2:1 0@9,-1:2 0@9,0:3 0@9,1:2 0@9,2:1 0@14,-4:1 0@14,0:1 0@14,4:1 0@6,-2:7 0@6,-1:7 0@6,0:7 0@6,1:7 0@6,2:7", Cells(saved));
             }
             finally
             {
-                Resources.Root = defaultRoot;
+                Resources.Root = s_GameResources;
             }
         }
 
         [Fact]
         public void A_new_level_takes_the_text_map_is_saved_as_a_file_of_its_own_and_gets_a_locked_cell_in_the_level_list()
         {
-            string defaultRoot = Resources.Root;
-            string root = Path.Combine(DataPath, "Resources");
-            foreach (string file in Directory.GetFiles(defaultRoot, "*.json", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(root, Path.GetRelativePath(defaultRoot, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            Resources.Root = root;
+            string root = OwnResources();
             try
             {
                 GameHost host = Editor();
@@ -95,8 +102,7 @@ namespace Game.Tests
                 host.Execute("button LevelEditorVariable NewEmptyLevel");
                 host.Execute("button LevelEditorController SaveAssets");
                 Assert.Equal(8, Resources.Load<LevelData>("Level-2/Level 1").ObsData.Length);
-                LevelData saved = JsonSerializer.Deserialize<LevelData>(File.ReadAllText(Path.Combine(root, "Level-2", "Level 21.json")), new JsonSerializerOptions { IncludeFields = true });
-                Assert.Equal("0@1,-6:3", Cells(saved));
+                Assert.Equal("0@1,-6:3", Cells(Saved(root, "Level 21")));
 
                 Pref("Normal_TutorialHandKey", "1");
                 StartHost(10);
@@ -106,7 +112,7 @@ namespace Game.Tests
             }
             finally
             {
-                Resources.Root = defaultRoot;
+                Resources.Root = s_GameResources;
             }
         }
 
