@@ -782,8 +782,8 @@ namespace DORLAVIA
 
                                 // Only surfaces facing against the motion (angle of 90 or more)
                                 // reflect. The nearest contact centroid wins. Exactly equal
-                                // distances add their normals and centroids, and these are
-                                // averaged below.
+                                // distances add their normals and centroids; below, the
+                                // centroids are averaged and the summed normal is normalized.
                                 if (angle >= 90)
                                 {
                                     float castNewSqr = ((Vector2)posStart - m_Hits[i].centroid).sqrMagnitude;
@@ -842,7 +842,7 @@ namespace DORLAVIA
 
                         if (!isHole)
                         {
-                            direct = Vector3.Reflect(direct, (Vector3)reflectNormDir).normalized;
+                            direct = Vector3.Reflect(direct, (Vector3)reflectNormDir.normalized).normalized;
                         }
 
                         posStart = centroid;

@@ -614,11 +614,10 @@ namespace DORLAVIA
                     }
 
                     hitCenter /= processHit;
-                    direct = Vector3.Reflect(direct, hitNormal).normalized;
+                    direct = Vector3.Reflect(direct, hitNormal.normalized).normalized;
                     m_IsHaveReflect = true;
-                    // The remaining step shrinks by the distance of m_Hits[0], not the first hit
-                    // that counted, so the two differ when m_Hits[0] was skipped.
-                    deltaMove -= hit.distance;
+                    // The remaining step shrinks by the distance of the first hit that counted.
+                    deltaMove -= hitDistance;
                     curPos = hitCenter;
                 }
                 else

@@ -52,6 +52,7 @@ namespace DORLAVIA
         private int m_ThisDayDaily;
 
         private int m_LoadingCorou;
+        private int m_CheckingCorou;
 
         private bool m_IsNormalClaimed;
 
@@ -77,6 +78,8 @@ namespace DORLAVIA
                     m_DailyRewardPanel.SetActive(false);
                     m_DailyRewardPanelAds.SetActive(false);
                     StopAllTween();
+                    BetterCoroutines.Stop(m_CheckingCorou);
+                    BetterCoroutines.Stop(m_LoadingCorou);
                     break;
                 case GameEvent.REWARD_DAILY_DONE:
                     if (m_IsNormalClaimed)
@@ -357,7 +360,7 @@ namespace DORLAVIA
 
         void CheckShowBonusReward()
         {
-            BetterCoroutines.Start(IE_CheckingRewardVideo());
+            m_CheckingCorou = BetterCoroutines.Start(IE_CheckingRewardVideo());
         }
 
         void ShowBonusReward(bool isShow)
@@ -406,6 +409,7 @@ namespace DORLAVIA
             else
             {
                 ClaimReward();
+                m_IsNormalClaimed = true;
                 m_DailyUIs[m_ThisDayDaily].PlayClaimEffect(() =>
                 {
                     m_EventController.RaiseEvent(GameEvent.HIDE_DAILY_REWARD, this);
@@ -418,7 +422,7 @@ namespace DORLAVIA
 
         /// <summary>
         /// Polls once per real-time second until a rewarded video is ready, with a spinner showing
-        /// in the meantime. If no video ever loads, this never ends.
+        /// in the meantime. Hiding the panel stops both.
         /// </summary>
         IEnumerator IE_CheckingRewardVideo()
         {

@@ -86,10 +86,9 @@ namespace DORLAVIA
                         ServicesManager.Score().SetNewBestHighScore(current, m_LeaderBoardData.classicTurn);
 
 
-                        // The local best is replaced by the score service's stored best, so a
-                        // higher score on the board overrides the local value and a lower one
-                        // lowers it.
-                        m_GameProgress.BestTurnClassic = ServicesManager.Score().GetBestHighScore(m_LeaderBoardData.classicTurn);
+                        // A higher best on the score service's board overrides the local value;
+                        // a lower one leaves it.
+                        m_GameProgress.BestTurnClassic = Mathf.Max(m_GameProgress.BestTurnClassic, ServicesManager.Score().GetBestHighScore(m_LeaderBoardData.classicTurn));
                     }
 
 

@@ -42,6 +42,7 @@ namespace DORLAVIA
         private Transform m_LoadingVideo;
         private Coroutine m_LoadingCorou;
         private Coroutine m_CheckingRewardCorou;
+        private Coroutine m_StarCorou;
         #endregion
 
         #region Methods
@@ -118,7 +119,7 @@ namespace DORLAVIA
                 // over 0.5 s.
                 GeneralTween.StartTween(GeneralTween.TweenTextCountUp(m_Score, score * 3 / 4, score, .5f, 30));
 
-                StartCoroutine(IE_ShowStarUI(starCount));
+                m_StarCorou = StartCoroutine(IE_ShowStarUI(starCount));
 
                 m_ClearTween = GeneralTween.TweeningClear(m_ClearImg);
             }
@@ -194,6 +195,10 @@ namespace DORLAVIA
             if (m_CheckingRewardCorou != null)
             {
                 StopCoroutine(m_CheckingRewardCorou);
+            }
+            if (m_StarCorou != null)
+            {
+                StopCoroutine(m_StarCorou);
             }
         }
 

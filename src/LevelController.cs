@@ -344,9 +344,14 @@ namespace DORLAVIA
             {
                 var obsData = obstacleDataArray[i];
                 var data = GetObstacleTypeData(obsData.TypeID);
-                // Only obstacles whose start row reaches the running maximum update it. The table
-                // then gets m_MaxRow + 1 rows so the top row is addressable.
-                if (obsData.Row >= m_MaxRow)
+                // Types missing from the loaded set are left out, as the spawn below skips them.
+                if (data == null)
+                {
+                    continue;
+                }
+                // Obstacles whose top row passes the running maximum raise it. The table then
+                // gets m_MaxRow + 1 rows so the top row is addressable.
+                if (obsData.Row + data.Height - 1 > m_MaxRow)
                 {
                     m_MaxRow = obsData.Row + data.Height - 1;
                 }

@@ -84,10 +84,10 @@ for (int i = 0; i < kLN;
       c.NewOne(typeId, htp, crow, ccol);
 }//for
 //load hardblock
-var hd = deserializer.FromJson<HardBlockList>(textMapHard.text);
 int hid = textLevel.hardBlockIndex;
 // Index 0 means no hard-block set; a positive index must exist in blockHardList or this throws.
 if (hid > 0) {
+var hd = deserializer.FromJson<HardBlockList>(textMapHard.text);
 // Each entry is read as [row, flat index, kind]; the flat index goes through the same column flip
 // as normal blocks.
 foreach (var itm in hd.blockHardList[hid]){ int hrow = itm[0];

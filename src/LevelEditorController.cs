@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 namespace DORLAVIA
@@ -68,7 +69,7 @@ namespace DORLAVIA
 
 		public void ReloadData()
 		{
-			ObstacleTypeData[] datas = Resources.LoadAll<ObstacleTypeData>(@"ObstacleType-2\ObsType1");
+			ObstacleTypeData[] datas = Resources.LoadAll<ObstacleTypeData>("ObstacleType-2/ObsType1");
 			Debug.Log (datas.Length);
 			m_ObstacleTypes.Clear ();
 			for (int i = 0; i < datas.Length; i++)
@@ -182,6 +183,9 @@ namespace DORLAVIA
 		public void SpawnPattern(PatternTypeData patternData, Vector2Int rows, Vector2Int cols)
 		{
 			ClearOldObstacles ();
+			// Edits now go to the pattern, not to a level spawned before.
+			m_LevelData = null;
+			m_OldLevelData = m_LevelData;
 			SetSceneDirty();
 			SaveScene();
 			if (m_ObstacleTypes.Count==0)
@@ -208,11 +212,14 @@ namespace DORLAVIA
 			ObstacleData[] datas = patternData.ObsData;
 			for (int i = 0; i < datas.Length; i++)
 			{
-				ObstacleData data = datas[i];
+				// The board copy keeps absolute row and column, as NewObstacle's does.
+				ObstacleData data = datas[i].Clone();
+				data.Row += rows.x;
+				data.Col += cols.x;
 				ObstacleTypeData typeData = GetObstacleTypeData(data.TypeID);
 				if (typeData!=null)
 				{
-					SpawnObstacle(data, rows.x+data.Row, cols.x+data.Col, typeData, i);
+					SpawnObstacle(data, data.Row, data.Col, typeData, i);
 				}
 			}
 			m_IsSpawn = true;
@@ -591,10 +598,12 @@ namespace DORLAVIA
 		void SaveDictToData()
 		{
 			// The dictionary is the source of truth while editing; any obstacle spawned but not in
-			// it is dropped from the saved data.
+			// it is dropped from the saved data. Obstacles of a type with no loaded asset were
+			// never spawned and are kept as they are.
 			List<ObstacleData> listData = new List<ObstacleData>(m_DictData.Values);
 			if (m_LevelData!=null)
 			{
+				listData.AddRange (System.Array.FindAll (m_LevelData.ObsData, obs => !m_ObstacleTypes.ContainsKey (obs.TypeID)));
 				m_LevelData.ObsData = listData.ToArray ();
 				SetObjectDirty (m_LevelData);
 			}
@@ -603,6 +612,7 @@ namespace DORLAVIA
 				// Rebuilt from the dictionary, whose order follows insertion and removal rather
 				// than the saved array order; each entry is cloned so the offset does not change
 				// the live board data.
+				ObstacleData[] unspawned = System.Array.FindAll (m_Pattern.ObsData, obs => !m_ObstacleTypes.ContainsKey (obs.TypeID));
 				m_Pattern.ObsData = new ObstacleData[listData.ToArray().Length];
 				for (int i = 0; i < m_Pattern.ObsData.Length; i++)
 				{
@@ -610,6 +620,7 @@ namespace DORLAVIA
 					m_Pattern.ObsData [i].Row -= m_PatternRows.x;
 					m_Pattern.ObsData [i].Col -= m_PatternCols.x;
 				}
+				m_Pattern.ObsData = m_Pattern.ObsData.Concat (unspawned).ToArray ();
 
 				m_Pattern.Width = m_PatternCols.y-m_PatternCols.x+1;
 				m_Pattern.Height = m_PatternRows.y-m_PatternRows.x+1;

@@ -130,9 +130,6 @@ namespace DORLAVIA
                     ShowInGame();
                     m_MaxScore = m_ListLevelDatas.GetCurrent().Star3Score;
                     m_Star2Score = m_ListLevelDatas.GetCurrent().Star2Score;
-                    // The max score is clamped to at least 1 because SetStarScore divides by it. A
-                    // level with Star3Score of 0 therefore gets a max score of 1.
-                    m_MaxScore = Mathf.Max(m_MaxScore, 1);
 
                     //test android donot have value to config
                     if (m_MaxScore == 0)
@@ -140,6 +137,9 @@ namespace DORLAVIA
                         m_Star2Score = 1700;
                         m_MaxScore = 5000;
                     }
+
+                    // The max score is clamped to at least 1 because SetStarScore divides by it.
+                    m_MaxScore = Mathf.Max(m_MaxScore, 1);
 
                     // ResetLevelProgress reads m_MaxScore and m_Star2Score, so both must be
                     // assigned before this call.

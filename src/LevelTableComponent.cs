@@ -187,6 +187,9 @@ namespace DORLAVIA
             {
                 for (int y = 0; y < height; y++)
                 {
+                    // Rows below the grid are skipped instead of indexed.
+                    if (row + y < 0)
+                        continue;
                     if (IsObjs[row + y, col + x])
                     {
                         objID = ObjIDs[row + y, col + x];
@@ -240,7 +243,7 @@ namespace DORLAVIA
                 {
                     row = obsComp.NextRow;
                 }
-                // Row may be -1 here after the drop; the grid lookup does not guard against that.
+                // Row may be -1 here after the drop; the grid lookup skips rows below the grid.
                 if (IsHaveStaticObstacle(row, col, obsComp.Width, obsComp.Height, out var bottomObjID))
                 {
                     var bottomObsComp = Components.MapObstacle.Get(bottomObjID);
@@ -272,13 +275,13 @@ namespace DORLAVIA
                     if (y < 0)
                         continue;
                     // Only the first other obstacle in each column is handled; anything below it
-                    // is reached by recursion.
+                    // is reached by recursion. A static one is passed through, not handled.
                     if (count > 0)
                         break;
                     if (IsObjs[y, x])
                     {
                         int objID = ObjIDs[y, x];
-                        if (objID == upObjID)
+                        if (objID == upObjID || Components.MapStaticObs.IsContain(objID))
                             continue;
 
                         count++;

@@ -12,9 +12,10 @@ namespace DORLAVIA
         public void SetNoObstacle(int objID)
         {
             ObstacleComponent com = Components.MapObstacle.Get(objID);
-            // Row and stored column are turned into a table column before lookup.
+            // Row and stored column are turned into a table column before lookup. A row below the
+            // grid, where a mover on row 0 has dropped, holds nothing to clear.
             int trueCol = Components.LevelTable.ConvertTrueColumn(com.Col);
-            if (Components.LevelTable.IsHasObj(com.Row, trueCol))
+            if (com.Row >= 0 && Components.LevelTable.IsHasObj(com.Row, trueCol))
             {
                 if (Components.LevelTable.GetObjID(com.Row, trueCol) == objID)
                 {

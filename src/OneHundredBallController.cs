@@ -201,14 +201,13 @@ namespace DORLAVIA
             int noRow = 0;
 
             // Finds the last row any obstacle reaches, counting multi-row obstacles by their
-            // height. An unknown TypeID makes GetObstacleTypeData return null, so t.Height would
-            // throw here.
+            // height. An unknown TypeID is left out, as the spawn below skips it.
             for (int i = 0; i < datas.Length; i++)
             {
                 ObstacleData data = datas[i];
-                if (data.Row >= noRow)
+                ObstacleTypeData t = GetObstacleTypeData(data.TypeID);
+                if (t != null && data.Row + t.Height - 1 > noRow)
                 {
-                    ObstacleTypeData t = GetObstacleTypeData(data.TypeID);
                     noRow = data.Row + t.Height - 1;
                 }
             }

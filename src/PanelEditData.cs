@@ -27,7 +27,6 @@ var txt = obj.GetComponent<UnityEngine.UI.Text>();
 txt.text = label;
 var input = rect.GetChild(0).GetComponent<UnityEngine.UI.InputField>();
 input.text = startValue.ToString();
-// float.Parse throws on empty or non-numeric input and uses the current culture's decimal
-// separator.
-input.onEndEdit.AddListener((string s)=>{OnEdit.Invoke(float.Parse(s));});
+// Parsed with the current culture's decimal separator; empty or non-numeric input changes nothing.
+input.onEndEdit.AddListener((string s)=>{float f; if (float.TryParse(s, out f)) OnEdit.Invoke(f);});
 }}}//endc

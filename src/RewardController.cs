@@ -97,9 +97,6 @@ namespace DORLAVIA {
     }
 
     public void BehaviourUpdate () {
-      // Also advanced per frame, so when both loops run the animation steps in Update as well as
-      // FixedUpdate.
-      m_RewardIncrease.ProgressFixedUpdate();
     }
     #endregion
 

@@ -35,7 +35,7 @@ namespace DORLAVIA
         private EventController m_EventController;
         private Coroutine m_CheckRewardCorou;
 
-        private WaitForSeconds oneSec = new WaitForSeconds(1);
+        private WaitForSecondsRealtime oneSec = new WaitForSecondsRealtime(1);
 
         public void OnEventRaise(GameEvent gameEvent, object sender, params object[] param)
         {
@@ -188,8 +188,8 @@ namespace DORLAVIA
             while(!isLoaded)
             {
                 isLoaded = ServicesManager.instance.IsRewardLoaded();
-                // This is a scaled-time wait, so while the pop-up shop holds timeScale at 0 the
-                // loop stays at this yield.
+                // A real-time wait, so the polling goes on while the pop-up shop holds timeScale
+                // at 0.
                 yield return oneSec;
             }
 
@@ -224,6 +224,7 @@ namespace DORLAVIA
                         {
                             m_UserData.ResetRewardCount();
                             CheckVideoReward();
+                            SetRewardCount();
                         }
                     }
 

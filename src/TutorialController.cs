@@ -151,11 +151,12 @@ namespace DORLAVIA
         {
             m_TutorialHand.gameObject.SetActive(true);
 
-            // Kill(true) finishes the running loop first, so a second call never leaves two
-            // sequences driving the same hand.
-            if (m_TweenTutHand != null && m_TweenTutHand.IsPlaying())
+            // Kill(true) finishes the earlier loop first, playing or paused, so a second call never
+            // leaves two sequences driving the same hand.
+            if (m_TweenTutHand != null)
             {
                 m_TweenTutHand.Kill(true);
+                m_TweenTutHand = null;
             }
 
             var vpConfig = m_TutorialHandConfig;
@@ -183,8 +184,8 @@ namespace DORLAVIA
             TransformHelper.SetAnchorPosY(m_RectTextTouchShoot, canvasPos.y);
 
             m_TextTouchShoot = m_RectTextTouchShoot.gameObject.GetComponent<Text>();
-            // Must run after m_TextTouchShoot is assigned; on the first call no tween exists yet,
-            // so nothing changes here.
+            // Must run after m_TextTouchShoot is assigned; any earlier tween was killed above, so
+            // nothing changes here.
             ShowTextHand(false);
 
 
@@ -241,10 +242,8 @@ namespace DORLAVIA
         {
             if (m_TweenTutHand != null)
             {
-                if (m_TweenTutHand.IsPlaying())
-                {
-                    m_TweenTutHand.Kill(true);
-                }
+                // Killed whether playing or paused by ShowTextHand.
+                m_TweenTutHand.Kill(true);
 
                 // Cleared so ShowTextHand cannot resume a sequence that has been killed.
                 m_TweenTutHand = null;

@@ -41,6 +41,7 @@ namespace DORLAVIA {
 			} else {
 				Debug.LogError (www.error);
 			}
+			www.Dispose ();
 		}
 	}
 }

@@ -43,6 +43,15 @@ namespace Root
             {
                 SetEmptyMissionData();
             }
+
+            // A key configured after the data was saved starts fresh.
+            foreach (var keyName in m_Configs.Keys)
+            {
+                if (!m_MissionData.ContainsKey(keyName))
+                {
+                    m_MissionData[keyName] = new MissionData(keyName);
+                }
+            }
         }
 
         /// <summary>
@@ -69,12 +78,11 @@ namespace Root
 
         private void CheckNewDay()
         {
-            // Only DayOfYear is compared, so the same calendar day in another year counts as the
-            // same day.
+            // The calendar day is compared, year included.
             DateTime lastDay = LoadLastDay();
             DateTime todayTime = DateTime.Now;
 
-            if (lastDay.DayOfYear == todayTime.DayOfYear)
+            if (lastDay.Date == todayTime.Date)
             {
                 // Same day, do nothing
                 return;

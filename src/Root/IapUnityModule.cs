@@ -108,9 +108,9 @@ namespace Root
             if (IsInitialized())
             {
                 Product product;
-                // In test mode every purchase request buys the test product, while the result is
-                // still reported under the requested ID.
-                if (config.isAndroidStaticTest)
+                // In test mode on Android, where ConnectInit registered the test product, every
+                // purchase request buys it instead of the requested product.
+                if (config.isAndroidStaticTest && Application.platform == RuntimePlatform.Android)
                 {
                     product = controller.products.WithID(STATIC_TEST);
                 }

@@ -51,16 +51,33 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Counts from the first check of each wait, so one instance can be yielded again.</summary>
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        private readonly float m_Until;
+        private readonly float m_Time;
+        private float m_Until = -1f;
 
         public WaitForSecondsRealtime(float time)
         {
-            m_Until = Time.realtimeSinceStartup + time;
+            m_Time = time;
         }
 
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (m_Until < 0f)
+                {
+                    m_Until = Time.realtimeSinceStartup + m_Time;
+                }
+                if (Time.realtimeSinceStartup < m_Until)
+                {
+                    return true;
+                }
+                m_Until = -1f;
+                return false;
+            }
+        }
     }
 
     /// <summary>A running coroutine: a stack of nested enumerators and what the top one waits for.</summary>

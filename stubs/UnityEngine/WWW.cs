@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url)
         {
@@ -24,9 +24,15 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get; }
+        public byte[] bytes { get; private set; }
         public string error { get; }
 
         public override bool keepWaiting => false;
+
+        /// <summary>Lets go of the downloaded data.</summary>
+        public void Dispose()
+        {
+            bytes = null;
+        }
     }
 }

@@ -163,6 +163,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_hundred_balls_level_gets_the_rows_of_its_tallest_obstacle_and_skips_unknown_types()
+        {
+            Pref("Normal_TutorialHandKey", "1");
+            GameHost host = StartHost(10);
+            var hundred = host.Root.GetComponentInChildren<OneHundredBallController>(true);
+            AddType(hundred, "Tall", 20, 3);
+            LevelData level = ScriptableObject.CreateInstance<LevelData>();
+            level.ObsData = new[] { O(0, 14, 0, 5), O(20, 13, 3, 5), O(999, 5, 0, 1) };
+            Field<ListLevelBalls100>(hundred, "m_ListLevels").allLevels = new[] { level };
+            host.Click("Tab100");
+            host.Click("Play100Button");
+            host.Frames(10);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+            Assert.Equal(16, Components.LevelTable.Rows);
+            Assert.Equal(2, Bricks().Length);
+        }
+
+        [Fact]
         public void Hundred_balls_scores_each_break_of_a_turn_ten_more_than_the_one_before_and_a_win_is_kept_as_best()
         {
             GameHost host = Start("Tab100", "Play100Button");

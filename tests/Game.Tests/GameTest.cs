@@ -61,6 +61,31 @@ namespace Game.Tests
         protected static T Field<T>(string objectName, string name) =>
             Field<T>(GameHost.Find(objectName).GetComponents<MonoBehaviour>().First(s => s.GetType().GetField(name, Private) != null), name);
 
+        protected static ObstacleData O(int type, int row, int col, int hitPoint = 0) => new ObstacleData { TypeID = type, Row = row, Col = col, HitPoint = hitPoint };
+
+        /// <summary>
+        /// A level design's own obstacle type beside the host's, for the mode controller that spawns it: a brick type
+        /// of that height, or, with goThrough set, a static obstacle without hit points.
+        /// </summary>
+        protected static void AddType(object controller, string name, int id, int height, bool? goThrough = null)
+        {
+            var types = Field<Dictionary<int, ObstacleTypeData>>(controller, "m_ObstacleTypes");
+            if (types.Count == 0)
+            {
+                controller.GetType().GetMethod("ReloadData", Private).Invoke(controller, null);
+            }
+            ObstacleTypeData type = UnityEngine.Object.Instantiate(types[0]);
+            type.name = name;
+            type.Id = id;
+            type.Height = height;
+            if (goThrough != null)
+            {
+                type.HitPoint = new HitPointData();
+                type.StaticObstacle = new StaticObstacleData { IsContain = true, IsGoThrough = goThrough.Value };
+            }
+            types[id] = type;
+        }
+
         /// <summary>A touch on that screen point and its release: the shot goes from the start ball toward it.</summary>
         protected static void ShootAt(GameHost host, Vector3 screen)
         {

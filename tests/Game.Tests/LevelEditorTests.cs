@@ -48,7 +48,9 @@ namespace Game.Tests
         private static LevelData Saved(string root, string level) =>
             JsonSerializer.Deserialize<LevelData>(File.ReadAllText(Path.Combine(root, "Level-2", level + ".json")), new JsonSerializerOptions { IncludeFields = true });
 
-        private static string Cells(LevelData level) => string.Join(" ", level.ObsData.Select(o => o.TypeID + "@" + o.Row + "," + o.Col + ":" + o.HitPoint));
+        private static string Cells(LevelData level) => Cells(level.ObsData);
+
+        private static string Cells(ObstacleData[] obstacles) => string.Join(" ", obstacles.Select(o => o.TypeID + "@" + o.Row + "," + o.Col + ":" + o.HitPoint));
 
         [Fact]
         public void The_editor_spawns_a_level_edits_it_and_saves_it_to_its_file()
@@ -113,6 +115,34 @@ namespace Game.Tests
             finally
             {
                 Resources.Root = s_GameResources;
+            }
+        }
+
+        [Fact]
+        public void An_edit_saves_to_the_pattern_spawned_last_in_its_own_cells_and_keeps_a_levels_obstacles_of_unloaded_types()
+        {
+            GameHost host = Editor();
+            LevelData level = Variable.levelData = Level(Obs(0, 1, 0, 1), Obs(999, 2, 0, 4));
+            host.Execute("button LevelEditorVariable SpawnLevel");
+            host.Frames(1);
+            Edit("Brick (1, 0)", 3);
+            Assert.Equal("0@1,0:3 999@2,0:4", Cells(level));
+
+            PatternTypeData pattern = ScriptableObject.CreateInstance<PatternTypeData>();
+            pattern.ObsData = new[] { Obs(0, 0, 0, 1), Obs(0, 1, 2, 2) };
+            pattern.Width = 4;
+            pattern.Height = 3;
+            Variable.pattern = pattern;
+            host.Execute("button LevelEditorVariable SpawnPattern");
+            host.Frames(1);
+            Edit("Brick (6, -6)", 9);
+            Assert.Equal("0@0,0:9 0@1,2:2", Cells(pattern.ObsData));
+            Assert.Equal("0@1,0:3 999@2,0:4", Cells(level));
+
+            void Edit(string obstacle, int hitPoint)
+            {
+                GameHost.Find(obstacle).GetComponent<ObstacleBehaviour>().HitPoint = hitPoint;
+                host.Frames(1);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DORLAVIA;
 using Host;
@@ -278,6 +279,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Tall_obstacles_get_their_rows_unknown_types_are_skipped_and_a_turn_moves_bricks_through_a_go_through_static()
+        {
+            GameHost host = Play(levels =>
+                {
+                    AddType(levels, "Tall", 20, 3);
+                    AddType(levels, "Static", 600, 1, true);
+                },
+                O(0, 7, 3, 100), O(20, 6, 0, 100), O(600, 5, 0), O(0, 4, 0, 100), O(400, 0, -6), O(999, 3, 3, 1));
+            Assert.Contains("Error: No Obstacle has ID: 999", Log);
+            Assert.Equal(9, Components.LevelTable.Rows);
+            Assert.Equal(5, Components.MapObstacle.GetArrayObjID().Length);
+
+            // The tall brick falls through the static and pushes the brick under it further down; the add-ball on row 0 just goes.
+            RecallTurn(host);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+            Assert.Equal(new[] { 6, 2, 5, 1 }, new[] { Row("Brick (7, 3)"), Row("Tall (6, 0)"), Row("Static (5, 0)"), Row("Brick (4, 0)") });
+            Assert.True(Broken("AddBall (0, -6)"));
+        }
+
+        [Fact]
         public void A_high_board_drops_row_by_row_to_row_8_with_5_more_balls_a_step_and_no_shot_meanwhile()
         {
             GameHost host = Play(O(0, 12, 3, 100), O(0, 13, -3, 100));
@@ -350,13 +371,15 @@ namespace Game.Tests
 
         private static int Row(string name) => Components.MapObstacle.Get(Obstacle(name)).Row;
 
-        private static ObstacleData O(int type, int row, int col, int hitPoint = 0) => new ObstacleData { TypeID = type, Row = row, Col = col, HitPoint = hitPoint };
-
         /// <summary>Starts level 1 with the hand hint done; with obstacles, a level made of them takes its place.</summary>
-        private GameHost Play(params ObstacleData[] obstacles)
+        private GameHost Play(params ObstacleData[] obstacles) => Play(null, obstacles);
+
+        /// <summary>As Play, with the level controller first set up (e.g. with types of the level's own).</summary>
+        private GameHost Play(Action<LevelController> setUp, params ObstacleData[] obstacles)
         {
             Pref("Normal_TutorialHandKey", "1");
             GameHost host = StartHost(10);
+            setUp?.Invoke(Controller<LevelController>());
             if (obstacles.Length > 0)
             {
                 LevelData level = ScriptableObject.CreateInstance<LevelData>();

@@ -441,7 +441,7 @@ namespace Game.Tests
             Tap(host, "SettingButton");
             Tap(host, "PanelEditButton");
             Assert.True(GameHost.Type("Speed", "fast"));
-            Assert.StartsWith("Exception: System.FormatException", Log.Last());
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
             Assert.True(GameHost.Type("NumberBalls", "30"));
             Assert.True(GameHost.Type("Speed", "12.5"));
             Tap(host, "PanelEditButton");

@@ -68,6 +68,11 @@ namespace Game.Tests
             var sameDay = Missions();
             Assert.Equal(3, sameDay.GetValue("shots"));
             Assert.True(sameDay.IsClaimedReward("shots"));
+            // A mission configured after the progress was saved starts at zero beside it.
+            sameDay.SetConfig(new[] { new DailyMissionConfig { KeyName = "wins", ConditionValue = 1 } });
+            sameDay.AddValue("wins", 1);
+            Assert.True(sameDay.IsRewardUnClaim("wins"));
+            Assert.Equal(3, sameDay.GetValue("shots"));
             host.Quit();
 
             // A day later the day the missions stored is yesterday.

@@ -367,6 +367,15 @@ namespace Game.Tests
             Assert.Equal(ruby + 50, User.Ruby);
             Assert.Equal(4, User.AddBallSkillCount);
             Assert.Null(GameHost.Find("DailyRewardAdsPanel"));
+
+            // A second close while the claim effect plays grants nothing more.
+            Restart(u => u["LastTimeCheckDaily"] = Yesterday);
+            ruby = User.Ruby;
+            m_Host.Click("DailyAdsCloseButton");
+            m_Host.Click("DailyAdsCloseButton");
+            m_Host.Frames(120);
+            Assert.Equal(1, Lines("Claim reward:80"));
+            Assert.Equal(ruby + 80, User.Ruby);
         }
 
         [Fact]
