@@ -603,7 +603,7 @@ namespace DORLAVIA
 			List<ObstacleData> listData = new List<ObstacleData>(m_DictData.Values);
 			if (m_LevelData!=null)
 			{
-				listData.AddRange (System.Array.FindAll (m_LevelData.ObsData, obs => !m_ObstacleTypes.ContainsKey (obs.TypeID)));
+				listData.AddRange (m_LevelData.ObsData.Where (obs => !m_ObstacleTypes.ContainsKey (obs.TypeID)));
 				m_LevelData.ObsData = listData.ToArray ();
 				SetObjectDirty (m_LevelData);
 			}
@@ -612,7 +612,7 @@ namespace DORLAVIA
 				// Rebuilt from the dictionary, whose order follows insertion and removal rather
 				// than the saved array order; each entry is cloned so the offset does not change
 				// the live board data.
-				ObstacleData[] unspawned = System.Array.FindAll (m_Pattern.ObsData, obs => !m_ObstacleTypes.ContainsKey (obs.TypeID));
+				ObstacleData[] unspawned = m_Pattern.ObsData.Where (obs => !m_ObstacleTypes.ContainsKey (obs.TypeID)).ToArray ();
 				m_Pattern.ObsData = new ObstacleData[listData.ToArray().Length];
 				for (int i = 0; i < m_Pattern.ObsData.Length; i++)
 				{
