@@ -65,9 +65,9 @@ namespace Game.Tests
 
         /// <summary>
         /// A level design's own obstacle type beside the host's, for the mode controller that spawns it: a brick type
-        /// of that height, or, with goThrough set, a static obstacle without hit points.
+        /// of that height, or a static obstacle without hit points that the obstacles above go through.
         /// </summary>
-        protected static void AddType(object controller, string name, int id, int height, bool? goThrough = null)
+        protected static void AddType(object controller, string name, int id, int height, bool isGoThroughStatic = false)
         {
             var types = Field<Dictionary<int, ObstacleTypeData>>(controller, "m_ObstacleTypes");
             if (types.Count == 0)
@@ -78,10 +78,10 @@ namespace Game.Tests
             type.name = name;
             type.Id = id;
             type.Height = height;
-            if (goThrough != null)
+            if (isGoThroughStatic)
             {
                 type.HitPoint = new HitPointData();
-                type.StaticObstacle = new StaticObstacleData { IsContain = true, IsGoThrough = goThrough.Value };
+                type.StaticObstacle = new StaticObstacleData { IsContain = true, IsGoThrough = true };
             }
             types[id] = type;
         }
