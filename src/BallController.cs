@@ -202,13 +202,13 @@ namespace DORLAVIA
 
             // Size of the visible area of an orthographic camera.
             float orHeight = cam.orthographicSize * 2.0f;
-            float orWitdh = cam.aspect * orHeight;
+            float orWidth = cam.aspect * orHeight;
 
-            Vector3 camPost = cam.transform.position;
-            camPost.z = 0f;
+            Vector3 camPos = cam.transform.position;
+            camPos.z = 0f;
             // Box centred on the camera at z = 0, covering the visible area.
-            m_BouncingBox = new Bounds(camPost, new Vector3(orWitdh * 1f, orHeight * 1f, TIME_X_SPEED));
-            m_PauseBox = new Bounds(camPost, new Vector3(orWitdh * 1f, orHeight * 1f, TIME_X_SPEED));
+            m_BouncingBox = new Bounds(camPos, new Vector3(orWidth * 1f, orHeight * 1f, TIME_X_SPEED));
+            m_PauseBox = new Bounds(camPos, new Vector3(orWidth * 1f, orHeight * 1f, TIME_X_SPEED));
 
             m_BallSizeSquare = m_BallData.Radius * m_BallData.Radius;
             m_IsBallRunning = false;
@@ -220,9 +220,9 @@ namespace DORLAVIA
             UpdateListBallsMap();
         }
 
-        public void SetModeData(BallData balLData, BallLinePreviewData ballLineData)
+        public void SetModeData(BallData ballData, BallLinePreviewData ballLineData)
         {
-            this.m_BallData = balLData;
+            this.m_BallData = ballData;
         }
 
         public Vector3 GetCurrentStartPos()
@@ -412,18 +412,18 @@ namespace DORLAVIA
             this.m_RealDelayTime = this.m_ShotTime - this.m_ShotRealTime;
 
             // Move simulation ball inside of this frame
-            float moveSpeed2 = m_BallData.Speed;
+            float moveSpeed = m_BallData.Speed;
 
             // The same speed switch as the fixed step, so the drawn position matches the simulated
             // one.
             if (m_ShotTime >= TIME_X_SPEED)
             {
-                moveSpeed2 = m_BallData.SpeedX;
+                moveSpeed = m_BallData.SpeedX;
             }
 
             // The part of the last step that real time has already covered (0.02 - 0.01 = 0.01 s).
             // Balls are drawn that far along from Position0 toward Position.
-            float deltaMove2 = m_FixedDeltaTime - m_RealDelayTime;
+            float deltaMove = m_FixedDeltaTime - m_RealDelayTime;
             for (int i = 0; i < totalBalls; i++)
             {
                 int objID = m_ListBallObjID[i];
@@ -439,7 +439,7 @@ namespace DORLAVIA
                 }
 
                 TransformComponent trans = Components.MapTransform.Get(objID);
-                trans.Value.position = Vector3.MoveTowards(ball.Position0, ball.Position, moveSpeed2 * deltaMove2);
+                trans.Value.position = Vector3.MoveTowards(ball.Position0, ball.Position, moveSpeed * deltaMove);
             }
         }
 
@@ -567,7 +567,7 @@ namespace DORLAVIA
                 }
 
                 ball.Position0 = ball.Position;
-                ball.Direct = MoveBallCircleCastLoop(objID, ball, trans, moveSpeed * deltaTime, radius, (int)maskLayer);
+                ball.Direct = MoveBallCircleCastLoop(objID, ball, trans, moveSpeed * deltaTime, radius, maskLayer);
                 // On every step except the last of a frame, Position0 is moved up to Position.
                 // This leaves the interpolation base at the start of the frame's last step only.
                 if (!isPreUpdate)
@@ -650,7 +650,7 @@ namespace DORLAVIA
             Vector3 direct = ball.Direct;
             Vector3 posStart = ball.Position;
 
-            int clsNon = 0;
+            int hitCount = 0;
             int count = 0;
 
             Vector3 nextPos = posStart;
@@ -673,8 +673,8 @@ namespace DORLAVIA
                     break;
                 }
 
-                clsNon = Physics2D.CircleCastNonAlloc(posStart, radius, direct, m_Hits, deltaMove, layer);
-                if (clsNon > 0)
+                hitCount = Physics2D.CircleCastNonAlloc(posStart, radius, direct, m_Hits, deltaMove, layer);
+                if (hitCount > 0)
                 {
                     RaycastHit2D firstHit = m_Hits[0];
 
@@ -686,7 +686,7 @@ namespace DORLAVIA
                     int countHitPoint = 0;
                     bool isHole = false;
                     bool isHitPoint = false;
-                    for (int i = 0; i < clsNon; i++)
+                    for (int i = 0; i < hitCount; i++)
                     {
                         int hitObjID = m_Hits[i].collider.gameObject.GetInstanceID();
 
@@ -771,9 +771,9 @@ namespace DORLAVIA
                                     // 0.707).
                                     if (IsAbsNearEqual(normDir.x, normDir.y, 0.6f))
                                     {
-                                        float mgn = Mathf.Max(Mathf.Abs(normDir.x), Mathf.Abs(normDir.y));
-                                        normDir.x = Mathf.Sign(normDir.x) * mgn;
-                                        normDir.y = Mathf.Sign(normDir.y) * mgn;
+                                        float magnitude = Mathf.Max(Mathf.Abs(normDir.x), Mathf.Abs(normDir.y));
+                                        normDir.x = Mathf.Sign(normDir.x) * magnitude;
+                                        normDir.y = Mathf.Sign(normDir.y) * magnitude;
                                         normDir = normDir.normalized;
                                     }
                                 }
@@ -842,7 +842,7 @@ namespace DORLAVIA
 
                         if (!isHole)
                         {
-                            direct = Vector3.Reflect(direct, (Vector3)reflectNormDir.normalized).normalized;
+                            direct = Vector3.Reflect(direct, reflectNormDir.normalized).normalized;
                         }
 
                         posStart = centroid;
@@ -882,29 +882,29 @@ namespace DORLAVIA
                             if (m_ShotTime > 12f && timeSinceLastHit > 3f)
                             {
                                 bool changeX = false;
-                                float distAddX = direct.y;
+                                float smallerComponent = direct.y;
                                 if (Mathf.Abs(direct.x) < Mathf.Abs(direct.y))
                                 {
                                     changeX = true;
-                                    distAddX = direct.x;
+                                    smallerComponent = direct.x;
                                 }
 
                                 // Mathf.Sign returns 1 for 0, so a flat component is pushed in the
                                 // positive direction.
-                                distAddX += 0.1f * Mathf.Sign(distAddX);
+                                smallerComponent += 0.1f * Mathf.Sign(smallerComponent);
 
                                 if (m_ShotTime > 15f)
                                 {
-                                    distAddX += 0.1f * (m_ShotTime - TIME_X_SPEED) / HALF_TIME_X_SPEED * Mathf.Sign(distAddX);
+                                    smallerComponent += 0.1f * (m_ShotTime - TIME_X_SPEED) / HALF_TIME_X_SPEED * Mathf.Sign(smallerComponent);
                                 }
 
                                 if (changeX)
                                 {
-                                    direct.x = distAddX;
+                                    direct.x = smallerComponent;
                                 }
                                 else
                                 {
-                                    direct.y = distAddX;
+                                    direct.y = smallerComponent;
                                 }
 
                                 direct = direct.normalized;
@@ -923,7 +923,7 @@ namespace DORLAVIA
                     break;
                 }
             }
-            while (clsNon > 0);
+            while (hitCount > 0);
 
             // Check bi lỏt
             if (m_IsOutScreenPause && !m_PauseBox.Contains(nextPos))

@@ -223,7 +223,7 @@ namespace DORLAVIA
             m_FakeStartBall.SetActive(false);
 
             var totalBalls = m_BallLinePreviewData.NumberBalls;
-            Vector3 startColor = Vector3.one;
+            Vector3 startDirect = Vector3.one;
             for (int i = 0; i < totalBalls; i++)
             {
                 var clone = PrefabHelper.Clone(prefab);
@@ -234,7 +234,7 @@ namespace DORLAVIA
 
                 Components.MapIsActive.Add(objID, new IsActiveComponent(clone, false));
                 Components.MapTransform.Add(objID, new TransformComponent(clone.transform));
-                Components.MapPreviewBall.Add(objID, new PreviewBallComponent(startColor, spr));
+                Components.MapPreviewBall.Add(objID, new PreviewBallComponent(startDirect, spr));
             }
             // The ID order returned here fixes which ball is index 0; the loops that skip index 0
             // depend on it.
@@ -424,9 +424,9 @@ namespace DORLAVIA
         }
         #endregion
 
-        public void SetModeData(BallData balLData, BallLinePreviewData ballLineData)
+        public void SetModeData(BallData ballData, BallLinePreviewData ballLineData)
         {
-            m_BallData = balLData;
+            m_BallData = ballData;
             m_BallLinePreviewData = ballLineData;
         }
 
@@ -658,24 +658,24 @@ namespace DORLAVIA
 
         void SetRectTransformPosition(RectTransform rectT, Vector3 worldPos, Camera camera)
         {
-            Vector2 viewPortPosition = Camera.main.WorldToScreenPoint(worldPos);
+            Vector2 screenPosition = Camera.main.WorldToScreenPoint(worldPos);
             // ScreenToLocalPoint uses the passed camera while the screen point comes from
             // Camera.main, so both must render the same view or the label lands offset.
             Vector2 rectTransformPosition;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent, viewPortPosition, camera, out rectTransformPosition);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent, screenPosition, camera, out rectTransformPosition);
             rectT.anchoredPosition = rectTransformPosition;
             rectT.localScale = new Vector3(1f, 1f, 1f);
         }
 
-        private Vector3 CalculateBallCountPos(Vector3 m_StartPoint)
+        private Vector3 CalculateBallCountPos(Vector3 startPoint)
         {
-            if (m_StartPoint.x > m_lineXBallCount)
+            if (startPoint.x > m_lineXBallCount)
             {
-                return m_StartPoint + new Vector3(-0.25f, 0.12f);
+                return startPoint + new Vector3(-0.25f, 0.12f);
             }
             else
             {
-                return m_StartPoint + new Vector3(0.25f, 0.12f);
+                return startPoint + new Vector3(0.25f, 0.12f);
             }
         }
 

@@ -61,41 +61,41 @@ public                     void          NewEmptyLevel(){
 LevelEditorController c = FindObjectOfType<LevelEditorController>();
 levelData = c.NewEmptyLevel(newLevelName);
 // Rows are kept only up to 13 + lineMax; a text map row above this is skipped, not clamped.
-int dl = 13 + lineMax;
+int rowLimit = 13 + lineMax;
 if (textMapLevel != null) {string json = textMapLevel.text;
 var deserializer = new JsonDotNetModule();
 TextMapLevel textLevel = deserializer.FromJson<TextMapLevel>(json);
-int kLN = textLevel.blockKindList.Length;
+int kindCount = textLevel.blockKindList.Length;
 
-// The text map is a flat list read 13 cells per row from the end, so index kLN-1 lands in row 1.
-for (int i = 0; i < kLN;
+// The text map is a flat list read 13 cells per row from the end, so index kindCount-1 lands in row 1.
+for (int i = 0; i < kindCount;
      i++) {if(textLevel.blockKindList[i] == 0)
                  continue;
-      int t;
-      int typeId = ConvertTypeID(textLevel.blockKindList[i], out t);
+      int multiHp;
+      int typeId = ConvertTypeID(textLevel.blockKindList[i], out multiHp);
       // Text hit points are scaled by the per-kind multiplier, e.g. kind 2 with hp 5 gives type 0
       // with 10 HP.
-      int htp = t * textLevel.blockHpList[i];
-      // Worked example with kLN = 130: i = 129 gives row 1, i = 117 gives row 2.
-      int crow = (kLN-i-1)/13+1;
-      if(crow > dl)
+      int blockHp = multiHp * textLevel.blockHpList[i];
+      // Worked example with kindCount = 130: i = 129 gives row 1, i = 117 gives row 2.
+      int crow = (kindCount-i-1)/13+1;
+      if(crow > rowLimit)
          continue;
-      int ccol = FlipColObj(textLevel.blockKindList[i], kLN, i);
-      c.NewOne(typeId, htp, crow, ccol);
+      int ccol = FlipColObj(textLevel.blockKindList[i], kindCount, i);
+      c.NewOne(typeId, blockHp, crow, ccol);
 }//for
 //load hardblock
-int hid = textLevel.hardBlockIndex;
+int hardIndex = textLevel.hardBlockIndex;
 // Index 0 means no hard-block set; a positive index must exist in blockHardList or this throws.
-if (hid > 0) {
-var hd = deserializer.FromJson<HardBlockList>(textMapHard.text);
+if (hardIndex > 0) {
+var hardList = deserializer.FromJson<HardBlockList>(textMapHard.text);
 // Each entry is read as [row, flat index, kind]; the flat index goes through the same column flip
 // as normal blocks.
-foreach (var itm in hd.blockHardList[hid]){ int hrow = itm[0];
-                                            int hcol = FlipColObj(itm[2], kLN, itm[1]);
+foreach (var itm in hardList.blockHardList[hardIndex]){ int hrow = itm[0];
+                                            int hcol = FlipColObj(itm[2], kindCount, itm[1]);
                                             int dump = 1;
-      int hp = ConvertTypeID(itm[2], out dump);
+      int hardTypeId = ConvertTypeID(itm[2], out dump);
       // Hard blocks are placed with 0 hit points.
-      c.NewOne(hp, 0, hrow, hcol);
+      c.NewOne(hardTypeId, 0, hrow, hcol);
 }//foreach     
 }//if hardBlockIndex
 }//if
@@ -182,9 +182,9 @@ int ConvertTypeID(int textTypeID, out int multiHp) {
 /// Turns a flat index into a column centred on 0, shifted left by the block's width so a wide block
 /// stays inside the grid.
 /// </summary>
-private int FlipColObj(int id,int length,int col) {//fed
+private int FlipColObj(int kind,int length,int index) {//fed
  int wid = 1;
- switch (id) {
+ switch (kind) {
   case 8:
   case 9:
         wid = 2;
@@ -206,8 +206,8 @@ private int FlipColObj(int id,int length,int col) {//fed
         break;
  }//swh
 
- // Example: length 130, col 129 gives 0, then 0 - 6 = -6 for a width-1 block; width 2 gives -7.
- int currCol = (length - col - 1)%13;
+ // Example: length 130, index 129 gives 0, then 0 - 6 = -6 for a width-1 block; width 2 gives -7.
+ int currCol = (length - index - 1)%13;
      currCol = currCol - 6-(wid-1);      
 return currCol;}
 

@@ -733,13 +733,13 @@ namespace DORLAVIA
 		{
 			// Footprint of a multi-cell obstacle in grid units, counting the gaps between its own
 			// cells. Example: width 2, space 0.1 gives 2.1.
-			float boardWidth = width + (width - 1) * space;
-			float boardHeight = height + (height - 1) * space;
+			float footprintWidth = width + (width - 1) * space;
+			float footprintHeight = height + (height - 1) * space;
 
 			float x = offSet.x + col * gridSize.x;
 			// Shifts from the first cell's center to the footprint's center; a 1x1 obstacle gets
 			// no shift.
-			x += ((boardWidth - 1) * gridSize.x) * 0.5f;
+			x += ((footprintWidth - 1) * gridSize.x) * 0.5f;
 			// Each column step moves one cell plus one gap, so col 3 with space 0.1 lands 3.3 grid
 			// units from column 0.
 			if (col != 0)
@@ -748,7 +748,7 @@ namespace DORLAVIA
 			// The y origin is the center of the bottom row, so row 0 sits at the bottom and higher
 			// rows go up.
 			float y = offSet.y + row * gridSize.y;
-			y += ((boardHeight - 1) * gridSize.y) * 0.5f;
+			y += ((footprintHeight - 1) * gridSize.y) * 0.5f;
 			if (row != 0)
 				y += row * space * gridSize.y;
 

@@ -87,12 +87,12 @@ namespace DORLAVIA
             {
                 for (int j = i + 1; j < arrObs.Length; j++)
                 {
-                    var i1 = arrObs[i];
-                    var i2 = arrObs[j];
-                    if (Components.MapObstacle.Get(i1).Row > Components.MapObstacle.Get(i2).Row)
+                    var objID1 = arrObs[i];
+                    var objID2 = arrObs[j];
+                    if (Components.MapObstacle.Get(objID1).Row > Components.MapObstacle.Get(objID2).Row)
                     {
-                        arrObs[i] = i2;
-                        arrObs[j] = i1;
+                        arrObs[i] = objID2;
+                        arrObs[j] = objID1;
                     }
                 }
             }
@@ -145,17 +145,17 @@ namespace DORLAVIA
         /// </summary>
         void SetObjAboveIsNotMove(int row, int col, int width, int height)
         {
-            int rowTemp = row + height;
+            int aboveRow = row + height;
             // The top row has nothing above it.
-            if (rowTemp >= Rows)
+            if (aboveRow >= Rows)
                 return;
 
             for (int i = col; i < col + width; i++)
             {
-                if (!IsObjs[rowTemp, i])
+                if (!IsObjs[aboveRow, i])
                     continue;
 
-                int objID = GetObjID(rowTemp, i);
+                int objID = GetObjID(aboveRow, i);
 
                 bool isDisable = Components.MapIsDisable.Get(objID).Value;
                 if (isDisable)
@@ -169,9 +169,9 @@ namespace DORLAVIA
                     continue;
 
                 obsComp.IsMoveDown = false;
-                int R = obsComp.Row;
-                int C = ConvertTrueColumn(obsComp.Col);
-                SetObjAboveIsNotMove(R, C, obsComp.Width, obsComp.Height);
+                int objRow = obsComp.Row;
+                int objCol = ConvertTrueColumn(obsComp.Col);
+                SetObjAboveIsNotMove(objRow, objCol, obsComp.Width, obsComp.Height);
             }
         }
         /// <summary>
@@ -182,7 +182,7 @@ namespace DORLAVIA
         {
             objID = 0;
             int maxHeight = 0;
-            int tempID = 0;
+            int tallestID = 0;
             for (int x = 0; x < width; x++)
             {
                 for (int y = 0; y < height; y++)
@@ -196,19 +196,19 @@ namespace DORLAVIA
 
                         // An ID equal to the current best is skipped, so a tall static is not
                         // rechecked on every cell it covers.
-                        if (objID != tempID && Components.MapStaticObs.IsContain(objID))
+                        if (objID != tallestID && Components.MapStaticObs.IsContain(objID))
                         {
                             var obsComp = Components.MapObstacle.Get(objID);
                             if (obsComp.Height > maxHeight)
                             {
                                 maxHeight = obsComp.Height;
-                                tempID = objID;
+                                tallestID = objID;
                             }
                         }
                     }
                 }
             }
-            objID = tempID;
+            objID = tallestID;
             return maxHeight > 0;
         }
 
