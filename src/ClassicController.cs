@@ -191,12 +191,12 @@ namespace DORLAVIA
 
                 case GameEvent.CONTINUE_AFTER_LOSE:
                     {
-                        int type_ContinueType = ServicesManager.ABTest().GetValue("ABTestContinue");
+                        int continueType = ServicesManager.ABTest().GetValue("ABTestContinue");
                         // Blocks are snapped to their grid positions before any rows are cleared,
                         // so that move-down tweens still running do not leave them out of place.
                         ResetObsPosAfterClickContinue();
 
-                        if (type_ContinueType == 0)
+                        if (continueType == 0)
                         {
                             ContinueAfterLoseOld();
                         }
@@ -325,9 +325,8 @@ namespace DORLAVIA
 
             // The vertical laser beam spans the board height, so it is placed at the middle row of
             // the block's column. The horizontal beam is placed at column 0 of the block's row.
-            // The names are crossed: laserV takes the H position.
-            Vector3 initialLaserPosH = GetObstaclePosition(m_TotalRow / 2, data.Col, 1, 1, m_Space, m_GridSize, m_ZeroPoint);
-            Vector3 initialLaserPosV = GetObstaclePosition(data.Row, 0, 1, 1, m_Space, m_GridSize, m_ZeroPoint);
+            Vector3 initialLaserPosV = GetObstaclePosition(m_TotalRow / 2, data.Col, 1, 1, m_Space, m_GridSize, m_ZeroPoint);
+            Vector3 initialLaserPosH = GetObstaclePosition(data.Row, 0, 1, 1, m_Space, m_GridSize, m_ZeroPoint);
 
             if (hpObj != null)
             {
@@ -343,14 +342,14 @@ namespace DORLAVIA
             {
                 laserV.SetActive(false);
                 laserV.transform.SetParent(m_ParentObj);
-                laserV.transform.localPosition = initialLaserPosH;
+                laserV.transform.localPosition = initialLaserPosV;
             }
 
             if (laserH != null)
             {
                 laserH.SetActive(false);
                 laserH.transform.SetParent(m_ParentObj);
-                laserH.transform.localPosition = initialLaserPosV;
+                laserH.transform.localPosition = initialLaserPosH;
             }
 
             if (exploseA != null)
@@ -469,8 +468,8 @@ namespace DORLAVIA
             {
                 // Disabled blocks stay in the map until they are removed, so every pass over the
                 // map has to skip them.
-                bool hasObAlready = Components.MapIsDisable.Get(objID).Value;
-                if (hasObAlready == true)
+                bool isDisable = Components.MapIsDisable.Get(objID).Value;
+                if (isDisable == true)
                 {
                     continue;
                 }
@@ -548,8 +547,8 @@ namespace DORLAVIA
             Components.LevelTable.SetEmptyAll();
             foreach (var objID in arrObjId)
             {
-                bool hasObAlready = Components.MapIsDisable.Get(objID).Value;
-                if (hasObAlready == true)
+                bool isDisable = Components.MapIsDisable.Get(objID).Value;
+                if (isDisable == true)
                     continue;
 
                 var obsCom = Components.MapObstacle.Get(objID);
@@ -557,7 +556,7 @@ namespace DORLAVIA
                 Components.LevelTable.SetObjID(objID, obsCom.Row, trueCol, obsCom.Width, obsCom.Height);
 
                 // Shows blocks that have moved into view from the hidden top row, fading them in.
-                CheckObstaclOutside(objID, true);
+                CheckObstacleOutside(objID, true);
             }
 
             if (isRemainOnTable)
@@ -565,7 +564,7 @@ namespace DORLAVIA
                 m_EventController.RaiseEvent(GameEvent.SHOW_CONTINUE, this);
             }
         }
-        private void CheckObstaclOutside(int objID, bool isTweenFade = false)
+        private void CheckObstacleOutside(int objID, bool isTweenFade = false)
         {
             int objRow = Components.MapObstacle.Get(objID).Row;
             // The top rows, from m_TotalRow - 1 up, are off the board. New rows spawn at
@@ -611,8 +610,8 @@ namespace DORLAVIA
                 if (Components.MapIsDisable.Get(objID).Value == true)
                 {
                     //Destroy obstacle from map
-                    var ford = Components.MapTransform.Get(objID).Value;
-                    PrefabHelper.Destroy(ford.gameObject);
+                    var obsTrans = Components.MapTransform.Get(objID).Value;
+                    PrefabHelper.Destroy(obsTrans.gameObject);
 
                     //Destroy text if contains
                     if (Components.MapHitPoint.IsContain(objID))
@@ -900,25 +899,25 @@ namespace DORLAVIA
             else
             {
                 //Reset box scale
-                var boxSacle = 0.4f;
-                obj.transform.localScale = Vector3.one * boxSacle;
+                var boxScale = 0.4f;
+                obj.transform.localScale = Vector3.one * boxScale;
 
                 //set box collider size
                 var boxObj = obj.GetComponent<BoxCollider2D>();
                 var boxSize = TransformHelper.GetSizeGridsFit(m_GridSize, typeData.Width, typeData.Height, m_Space);
                 // Dividing by the scale makes the world size match the grid size: boxSize / 0.4 *
                 // 0.4 = boxSize.
-                boxObj.size = boxSize * (1 / boxSacle);
+                boxObj.size = boxSize * (1 / boxScale);
 
                 //set boxrender size
-                spriteRenderer.size = boxSize * (1 / boxSacle);
+                spriteRenderer.size = boxSize * (1 / boxScale);
 
                 if (typeData.Shadow.IsContain == true)
                 {
                     // The shadow is expected on the second child of the prefab.
                     var shadowRenderer = obj.transform.GetChild(1).GetComponent<SpriteRenderer>();
                     var norColor = spriteRenderer.color;
-                    shadowRenderer.size = boxSize * (1 / boxSacle);
+                    shadowRenderer.size = boxSize * (1 / boxScale);
                 }
 
             }
@@ -1028,8 +1027,8 @@ namespace DORLAVIA
 
             if (typeData.ChangeDirect.IsContain == true)
             {
-                float angleMin = Mathf.Cos(typeData.ChangeDirect.AngleMin * (Mathf.PI / 180f));
-                float angleMax = Mathf.Cos(typeData.ChangeDirect.AngleMax * (Mathf.PI / 180f));
+                float angleMin = Mathf.Cos(typeData.ChangeDirect.AngleMin * Mathf.Deg2Rad);
+                float angleMax = Mathf.Cos(typeData.ChangeDirect.AngleMax * Mathf.Deg2Rad);
 
                 Components.MapChangeDirection.Add(instanceID, new ChangeDirectionComponent(1, angleMin, angleMax));
             }
@@ -1097,12 +1096,12 @@ namespace DORLAVIA
                 hitEffect.OnNewObstacle(instanceID);
             }
 
-            // The table and collision group are set before CheckObstaclOutside and UpdateObstacle
+            // The table and collision group are set before CheckObstacleOutside and UpdateObstacle
             // run, because both read the component maps.
             int newCol = Components.LevelTable.ConvertTrueColumn(data.Col);
             Components.LevelTable.SetObjID(instanceID, data.Row, newCol, typeData.Width, typeData.Height);
             collisionGroup.OnNewObstacle(instanceID);
-            CheckObstaclOutside(instanceID);
+            CheckObstacleOutside(instanceID);
 
             UpdateObstacle(obj, txtObj, laserVObj, laserHObj, exploseAObj, data.Row, data.Col);
 
@@ -1129,8 +1128,8 @@ namespace DORLAVIA
             for (int i = 0; i < hpObjs.Length; i++)
             {
                 int hpObjID = hpObjs[i];
-                bool hasObAlready = Components.MapIsDisable.Get(hpObjID).Value;
-                if (hasObAlready)
+                bool isDisable = Components.MapIsDisable.Get(hpObjID).Value;
+                if (isDisable)
                 {
                     continue;
                 }
@@ -1175,8 +1174,8 @@ namespace DORLAVIA
             for (int i = 0; i < hpObjs.Length; i++)
             {
                 int hpObjID = hpObjs[i];
-                bool hasObAlready = Components.MapIsDisable.Get(hpObjID).Value;
-                if (hasObAlready)
+                bool isDisable = Components.MapIsDisable.Get(hpObjID).Value;
+                if (isDisable)
                 {
                     continue;
                 }
@@ -1217,8 +1216,8 @@ namespace DORLAVIA
             var arrObjId = Components.MapObstacle.GetArrayObjID();
             foreach (var objID in arrObjId)
             {
-                bool hasObAlready = Components.MapIsDisable.Get(objID).Value;
-                if (hasObAlready)
+                bool isDisable = Components.MapIsDisable.Get(objID).Value;
+                if (isDisable)
                 {
                     continue;
                 }

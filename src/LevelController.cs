@@ -463,8 +463,8 @@ namespace DORLAVIA
 
                 if (Components.MapChangeDirection.IsContain(obsId))
                 {
-                    ChangeDirectionComponent cpChangeDirectioon = Components.MapChangeDirection.Get(obsId);
-                    if (cpChangeDirectioon.IsActivated)
+                    ChangeDirectionComponent cpChangeDirection = Components.MapChangeDirection.Get(obsId);
+                    if (cpChangeDirection.IsActivated)
                     {
                         Components.MapObstacleGroup.Get(obsId).DisableObstacle(obsId);
                     }
@@ -627,7 +627,7 @@ namespace DORLAVIA
 
                 Components.LevelTable.SetObjID(objId, data.Row, col, data.Width, data.Height);
 
-                CheckObstaclOutside(objId, true);
+                CheckObstacleOutside(objId, true);
             }
             if (isLose)
             {
@@ -702,9 +702,9 @@ namespace DORLAVIA
                 {
                     // Child 1 is the shadow renderer and is sized like the main sprite. Child 0 is
                     // the anchor for the hit point text.
-                    SpriteRenderer sprRender2 = item.transform.GetChild(1).GetComponent<SpriteRenderer>();
+                    SpriteRenderer shadowRenderer = item.transform.GetChild(1).GetComponent<SpriteRenderer>();
                     Color tempColor2 = sprRenderer.color;
-                    sprRender2.size = size * (1.0f / ratio);
+                    shadowRenderer.size = size * (1.0f / ratio);
 
                 }
             }
@@ -940,7 +940,7 @@ namespace DORLAVIA
 
             mainObsGroup.OnNewObstacle(instanceID);
 
-            CheckObstaclOutside(instanceID);
+            CheckObstacleOutside(instanceID);
 
             // Runs after the table and visibility setup, so positions use the final grid values.
             UpdateObstacle(item, hpObj, laserV, laserH, exploseA, data.Row, data.Col);
@@ -958,7 +958,7 @@ namespace DORLAVIA
         /// and up stay inactive and their hit point text is hidden. m_IsShowOutsideObstacle is
         /// never assigned here, so it keeps its default of false.
         /// </summary>
-        private void CheckObstaclOutside(int objID, bool isTweenFade = false)
+        private void CheckObstacleOutside(int objID, bool isTweenFade = false)
         {
             ObstacleComponent cpObs = Components.MapObstacle.Get(objID);
             int row = cpObs.Row;
@@ -1049,9 +1049,9 @@ namespace DORLAVIA
         /// </summary>
         private Tweener TweenRectTransformPosition(RectTransform rectT, Vector3 worldPos, Camera camera)
         {
-            Vector2 viewportPos = (Vector2)Camera.main.WorldToScreenPoint(worldPos);
+            Vector2 screenPos = Camera.main.WorldToScreenPoint(worldPos);
             Vector2 uiPosition;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent, viewportPos, camera, out uiPosition);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent, screenPos, camera, out uiPosition);
 
             Tweener tw = rectT.DOAnchorPos(uiPosition, m_MoveDownEffect.Time).SetEase(m_MoveDownEffect.EaseType);
             rectT.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -1064,9 +1064,9 @@ namespace DORLAVIA
         /// </summary>
         private void SetRectTransformPosition(RectTransform rectT, Vector3 worldPos, Camera camera)
         {
-            Vector2 viewportPos = (Vector2)Camera.main.WorldToScreenPoint(worldPos);
+            Vector2 screenPos = Camera.main.WorldToScreenPoint(worldPos);
             Vector2 uiPosition;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent, viewportPos, camera, out uiPosition);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent, screenPos, camera, out uiPosition);
             rectT.anchoredPosition = uiPosition;
             rectT.transform.localScale = new Vector3(1f, 1f, 1f);
         }

@@ -198,7 +198,7 @@ namespace DORLAVIA
             m_ZeroPoint.y += m_GridSize.y*0.5f;
 
             ObstacleData[] datas = m_LevelData.ObsData;
-            int noRow = 0;
+            int maxRow = 0;
 
             // Finds the last row any obstacle reaches, counting multi-row obstacles by their
             // height. An unknown TypeID is left out, as the spawn below skips it.
@@ -206,15 +206,15 @@ namespace DORLAVIA
             {
                 ObstacleData data = datas[i];
                 ObstacleTypeData t = GetObstacleTypeData(data.TypeID);
-                if (t != null && data.Row + t.Height - 1 > noRow)
+                if (t != null && data.Row + t.Height - 1 > maxRow)
                 {
-                    noRow = data.Row + t.Height - 1;
+                    maxRow = data.Row + t.Height - 1;
                 }
             }
 
             // The table never gets fewer than m_TotalRow rows, even if the level uses fewer.
-            noRow = Mathf.Max(m_TotalRow - 1, noRow);
-            Components.LevelTable = new LevelTableComponent(noRow + 1, m_TotalColumn);
+            maxRow = Mathf.Max(m_TotalRow - 1, maxRow);
+            Components.LevelTable = new LevelTableComponent(maxRow + 1, m_TotalColumn);
             // Obstacles with an unknown type are skipped here. They were already logged by the
             // lookup.
             for (int i = 0; i < datas.Length; i++)
@@ -342,7 +342,7 @@ namespace DORLAVIA
         /// </summary>
         private void SpawnObstacle(ObstacleData data, ObstacleTypeData typeData, int index)
         {
-            GameObject obj = Instantiate(typeData.Prefab) as GameObject;
+            GameObject obj = Instantiate(typeData.Prefab);
             SpriteRenderer sp = obj.GetComponent<SpriteRenderer>();
             Sprite sprite = sp.sprite;
 
@@ -367,9 +367,9 @@ namespace DORLAVIA
                 {
                     // Child index 1 is expected to be the shadow sprite, both here and in the
                     // shadow component below.
-                    SpriteRenderer sprder = obj.transform.GetChild(1).GetComponent<SpriteRenderer>();
+                    SpriteRenderer shadowRenderer = obj.transform.GetChild(1).GetComponent<SpriteRenderer>();
                     Color c = sp.color;
-                    sprder.size = size * (1 / minScale);
+                    shadowRenderer.size = size * (1 / minScale);
                 }
             }
 
@@ -472,12 +472,12 @@ namespace DORLAVIA
 
             if (typeData.AddBall.IsContain)
             {
-                GameObject BallPrefab = PrefabHelper.Clone(typeData.AddBall.BallPrefab);
+                GameObject ballObj = PrefabHelper.Clone(typeData.AddBall.BallPrefab);
                 Vector3 ballEndPos = Vector3.zero;
                 ballEndPos.x = GetObstaclePosition(data.Row, data.Col, 1, 1, m_Space, m_GridSize,m_ZeroPoint).x;
                 ballEndPos.y = m_GamePlayData.StartPosY;
 
-                Components.MapAddBall.Add(id, new AddBallComponent(obj, BallPrefab, ballEndPos));
+                Components.MapAddBall.Add(id, new AddBallComponent(obj, ballObj, ballEndPos));
             }
 
             if (typeData.ChangeDirect.IsContain)
@@ -578,7 +578,7 @@ namespace DORLAVIA
             Systems.IdleEffect.UpdateSize(id,idleSize);
         }
 
-        private void CheckObstaclOutside(int objID)
+        private void CheckObstacleOutside(int objID)
         {
             int row = Components.MapObstacle.Get(objID).Row;
             if (row >= m_TotalRow - 1)

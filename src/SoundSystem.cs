@@ -71,13 +71,13 @@ namespace DORLAVIA
         /// remaining cooldown is at or below overLapseTime, and each play resets the cooldown to
         /// the full clip length.
         /// </summary>
-        public void PlayAudioClip(AudioClip audioClip, float overLapseTime = -1, float volumn = 1)
+        public void PlayAudioClip(AudioClip audioClip, float overLapseTime = -1, float volume = 1)
         {
             if (m_AudioSource != null && audioClip != null)
             {
                 if (overLapseTime < 0)
                 {
-                    m_AudioSource.PlayOneShot(audioClip, volumn);
+                    m_AudioSource.PlayOneShot(audioClip, volume);
                 }
                 else
                 {
@@ -86,7 +86,7 @@ namespace DORLAVIA
                     if (m_SfxTime[ID] <= overLapseTime)
                     {
                         m_SfxTime[ID] = clipTimeOverlap;
-                        m_AudioSource.PlayOneShot(audioClip, volumn);
+                        m_AudioSource.PlayOneShot(audioClip, volume);
                     }
                 }
             }
@@ -100,11 +100,11 @@ namespace DORLAVIA
             int count = m_ListSfx.Count;
             for (int i = 0; i < count; i++)
             {
-                int idx = m_ListSfx[i];
-                if (m_SfxTime[idx] > 0)
+                int clipID = m_ListSfx[i];
+                if (m_SfxTime[clipID] > 0)
                 {
-                    m_SfxTime[idx] -= deltaTime;
-                    if (m_SfxTime[idx] < 0) m_SfxTime[idx] = 0;
+                    m_SfxTime[clipID] -= deltaTime;
+                    if (m_SfxTime[clipID] < 0) m_SfxTime[clipID] = 0;
                 }
             }
         }

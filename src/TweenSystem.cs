@@ -75,10 +75,10 @@ namespace DORLAVIA
                     Transform sub = tf.GetChild(i);
                     if (sub.gameObject.activeSelf)
                     {
-                        SpriteRenderer renderer1 = sub.gameObject.GetComponent<SpriteRenderer>();
-                        if (renderer1 != null)
+                        SpriteRenderer childRenderer = sub.gameObject.GetComponent<SpriteRenderer>();
+                        if (childRenderer != null)
                         {
-                            renderer = renderer1;
+                            renderer = childRenderer;
                             break;
                         }
                     }
