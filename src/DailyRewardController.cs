@@ -261,7 +261,7 @@ namespace DORLAVIA
             }
             else
             {
-                m_BonusRuby = 50;
+                m_BonusRuby = AdsController.RUBY_REWARD_DAILY_SKILL;
             }
 
             // Three or more digits get the smaller font. For example, +150 uses size 16 and +50

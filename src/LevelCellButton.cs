@@ -85,8 +85,8 @@ namespace DORLAVIA
 
             if (m_Index < listLevels.levelStates.Length)
             {
-                LevelState ls = listLevels.levelStates[m_Index];
-                SetState(ls.IsUnlock, ls.Star);
+                LevelState levelState = listLevels.levelStates[m_Index];
+                SetState(levelState.IsUnlock, levelState.Star);
             }
             else
             {

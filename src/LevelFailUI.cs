@@ -44,8 +44,8 @@ namespace DORLAVIA
 
             m_Score = contentTf.GetChild(6).GetChild(1).GetComponent<Text>();
 
-            Transform clearUITf = contentTf.GetChild(7);
-            m_RewardObjFail = clearUITf.GetChild(1).GetComponent<RectTransform>();
+            Transform failUITf = contentTf.GetChild(7);
+            m_RewardObjFail = failUITf.GetChild(1).GetComponent<RectTransform>();
             m_RewardPosY = m_RewardObjFail.anchoredPosition.y;
 
             m_RemoveAds = contentTf.GetChild(11).gameObject;

@@ -401,9 +401,9 @@ namespace DORLAVIA
 
             // The level count is rounded up to a multiple of 4. For example, 103 levels gives
             // 104 scroll cells; a cell past the last level shows as locked.
-            int levelScrollRectLenth = (m_ListLevelDatas.levelStates.Length + 3) / 4 * 4;
+            int levelScrollRectLength = (m_ListLevelDatas.levelStates.Length + 3) / 4 * 4;
 
-            m_LevelsScrollRect.InitScroll(levelScrollRectLenth, m_GameProgress.BestPassLevel / 4 * 4);
+            m_LevelsScrollRect.InitScroll(levelScrollRectLength, m_GameProgress.BestPassLevel / 4 * 4);
 
             m_MrecAd = ServicesManager.ABTest().GetValue("ABTestMrec");
         }
@@ -423,10 +423,10 @@ namespace DORLAVIA
         {
             if (param != null && param.Length > 0)
             {
-                int param1 = (int)param[0];
+                int maxRow = (int)param[0];
 
                 //update counter
-                int newLine = param1 - 13;
+                int newLine = maxRow - 13;
                 // The counter shows the value minus 13 and never goes below zero. For example, 15
                 // shows 2 and 10 shows 0.
                 if (newLine <= 0)

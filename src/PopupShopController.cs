@@ -27,8 +27,7 @@ namespace DORLAVIA {
         case GameEvent.UPDATE_RUBY:
           // Expects the balance as an int in the first parameter; any other type throws on the
           // cast.
-          int ruby = (int)param[0];
-          UpdateRubyTxt(ruby);
+          UpdateRubyTxt((int)param[0]);
           break;
       }
     }

@@ -204,11 +204,11 @@ namespace DORLAVIA {
       }
     }
 
-    private void SetUIReward (RewardUI uiMode) {
-      m_RewardImg = uiMode.RewardImg;
-      m_RewardProgress = uiMode.RewardProgress;
-      m_RewardType = uiMode.RewardType;
-      m_RewardAmount = uiMode.RewardAmount;
+    private void SetUIReward (RewardUI rewardUI) {
+      m_RewardImg = rewardUI.RewardImg;
+      m_RewardProgress = rewardUI.RewardProgress;
+      m_RewardType = rewardUI.RewardType;
+      m_RewardAmount = rewardUI.RewardAmount;
 
       m_RewardImg.sprite = m_NonFullImg;
 

@@ -183,7 +183,7 @@ namespace DORLAVIA
                     }
                 case GameEvent.SHOW_WARNING:
                     {
-                        ShowWaning();
+                        ShowWarning();
                     }
                     break;
                 case GameEvent.SHOW_CONTINUE:
@@ -275,7 +275,7 @@ namespace DORLAVIA
             FixPlayArea();
 
             RectTransform containerTransform = m_Tab.GetComponent<RectTransform>();
-            float containerTransformrWidth = containerTransform.rect.width;
+            float containerTransformWidth = containerTransform.rect.width;
             float containerTransformHeight = containerTransform.rect.height;
 
             m_SmallTabParent = m_Tab.transform.GetChild(3).gameObject;
@@ -291,10 +291,10 @@ namespace DORLAVIA
             float bigTabWidth = m_BigTabRect.rect.width;
             m_BigTabPos = new Vector2[m_TabNum];
             float posY = m_BigTabRect.anchoredPosition.y;
-            float parentScaleX = containerTransformrWidth / m_TabNum;
+            float parentScaleX = containerTransformWidth / m_TabNum;
             for (int i = 0; i < m_TabNum; i++)
             {
-                m_BigTabPos[i] = new Vector2(-containerTransformrWidth/2 + bigTabWidth/2 + i*smallTabRectWidth, posY);
+                m_BigTabPos[i] = new Vector2(-containerTransformWidth/2 + bigTabWidth/2 + i*smallTabRectWidth, posY);
             }
 
             //Big Tab Initiate
@@ -321,18 +321,18 @@ namespace DORLAVIA
                     int indexRight = m_LineRect.Length - i;
                     if(j >= i)
                     {
-                        m_LinePos[i, j] = new Vector2(-containerTransformrWidth/2 + smallTabRectWidth*indexLeft  + bigTabWidth + smallTabRectWidth*(j-i), pointY);
+                        m_LinePos[i, j] = new Vector2(-containerTransformWidth/2 + smallTabRectWidth*indexLeft  + bigTabWidth + smallTabRectWidth*(j-i), pointY);
                     }
                     else 
                     {
-                        m_LinePos[i, j] = new Vector2(-containerTransformrWidth/2 + smallTabRectWidth*(j+1), pointY);
+                        m_LinePos[i, j] = new Vector2(-containerTransformWidth/2 + smallTabRectWidth*(j+1), pointY);
                     }
                 }
             }
 
             Camera cam = CameraHelper.MainCam;
-            float height = 1f * Screen.height / Screen.width;
-            if (height < 1.7666667f && height > 1.3666667f)
+            float heightToWidth = 1f * Screen.height / Screen.width;
+            if (heightToWidth < 1.7666667f && heightToWidth > 1.3666667f)
             {
                 float correctWidth = Screen.height / 16f * 9f;
                 cam.aspect = 0.5625f; // 9/16
@@ -340,7 +340,7 @@ namespace DORLAVIA
                 StartCoroutine(IEDelayInitSwipeMenu());
             }
 
-            if (height > 17f / 9f) //Ipad
+            if (heightToWidth > 17f / 9f) //Ipad
             {
                 m_LogoMainMenu.SetActive(false);
             }
@@ -392,14 +392,14 @@ namespace DORLAVIA
             Vector2 parentSize = m_RectPlayArea.parent.GetComponent<RectTransform>().rect.size;
             Debug.Log("p width: " + parentSize.x);
             Debug.Log("p height: " + parentSize.y);
-            Vector2 s = m_RectPlayArea.rect.size;
-            Debug.Log("r width: " + s.x);
-            Debug.Log("r height: " + s.y);
+            Vector2 rectSize = m_RectPlayArea.rect.size;
+            Debug.Log("r width: " + rectSize.x);
+            Debug.Log("r height: " + rectSize.y);
             Debug.Log("MainCamWidth: " + CameraHelper.MainCamWidth);
             Debug.Log("MainCamHeight: " + CameraHelper.MainCamHeight);
             Vector2 size = Vector2.zero;
-            size.x = CameraHelper.MainCamWidth * s.x / parentSize.x;
-            size.y = CameraHelper.MainCamHeight * s.y / parentSize.y;
+            size.x = CameraHelper.MainCamWidth * rectSize.x / parentSize.x;
+            size.y = CameraHelper.MainCamHeight * rectSize.y / parentSize.y;
 
             Debug.Log("scale: " + m_RectPlayArea.localScale, m_RectPlayArea);
             size.x *= m_RectPlayArea.localScale.x;
@@ -483,7 +483,7 @@ namespace DORLAVIA
             m_BigTabImg.transform.DOScale(targetScale, 0.1f).SetLoops(2, LoopType.Yoyo);
             m_BigTabImg.SetNativeSize();
             m_BigTabNameImg.sprite = m_BigTabName[indexTab];
-            m_SwipeTab.SetMixTabIndex(indexTab);
+            m_SwipeTab.SetMinTabIndex(indexTab);
         }
 
         void OnClickMenu()
@@ -536,7 +536,7 @@ namespace DORLAVIA
             m_EventController.RaiseEvent(gameEvent, this, false);
         }
 
-        void ShowWaning()
+        void ShowWarning()
         {
         }
 

@@ -74,7 +74,7 @@ namespace DORLAVIA {
 			}
 		}
 
-		public void SetStatReward(bool isLoaded) {
+		public void SetStateReward(bool isLoaded) {
 			m_Reward.SetStateReward (isLoaded);
 		}
 
@@ -199,14 +199,14 @@ namespace DORLAVIA {
 		/// </summary>
 		public void ResizePriceFont() {
 			if (ServicesManager.IAP ().IsInitialized ()) {
-				int orgLength = 56;
-				int subLength = 1;
+				int minFontSize = 56;
+				int minPriceLength = 1;
 
-				int orgSize = 80;
-				int subSize = 11;
+				int maxFontSize = 80;
+				int maxPriceLength = 11;
 
-				int orgDif = orgSize - orgLength;
-				int subDif =  subSize - subLength;
+				int fontSizeRange = maxFontSize - minFontSize;
+				int lengthRange =  maxPriceLength - minPriceLength;
 
 				// Reads m_Packs[0] unchecked, so at least one pack must exist.
 				int length = m_Packs [0].GetLengthPrice ();
@@ -218,15 +218,15 @@ namespace DORLAVIA {
 					length = Mathf.Max (length, m_Rubys [i].GetLengthPrice ());
 				}
 				length = Mathf.Max (length, m_NoAds.GetLengthPrice ());
-				int size = orgLength;
-				if (length >= subSize) {
-					size = orgLength;
-				} else if (length <= subLength) {
-					size = orgSize;
+				int size = minFontSize;
+				if (length >= maxPriceLength) {
+					size = minFontSize;
+				} else if (length <= minPriceLength) {
+					size = maxFontSize;
 				} else {
 					// Example: length 6 gives (11 - 6) * 24 / 10 + 56 = 68, using integer
 					// division.
-					size = (subSize - length) * orgDif / subDif + orgLength;
+					size = (maxPriceLength - length) * fontSizeRange / lengthRange + minFontSize;
 				}
 
 				for (int i = 0; i < m_Packs.Length; i++) {

@@ -163,13 +163,13 @@ namespace DORLAVIA
 
                 if (isLoaded)
                 {
-                    m_ShopM.SetStatReward(true);
-                    m_PopupShopM.SetStatReward(true);
+                    m_ShopM.SetStateReward(true);
+                    m_PopupShopM.SetStateReward(true);
                 }
                 else
                 {
-                    m_ShopM.SetStatReward(false);
-                    m_PopupShopM.SetStatReward(false);
+                    m_ShopM.SetStateReward(false);
+                    m_PopupShopM.SetStateReward(false);
 
                     m_CheckRewardCorou = StartCoroutine(IE_CheckVideoReward());
                 }            
@@ -193,8 +193,8 @@ namespace DORLAVIA
                 yield return oneSec;
             }
 
-            m_ShopM.SetStatReward(true);
-            m_PopupShopM.SetStatReward(true);
+            m_ShopM.SetStateReward(true);
+            m_PopupShopM.SetStateReward(true);
         }
 
         private void ReloadShop()

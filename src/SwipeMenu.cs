@@ -146,7 +146,7 @@ public class SwipeMenu : MonoBehaviour {
 		}
 	}
 
-	public void SetMixTabIndex(int index) {
+	public void SetMinTabIndex(int index) {
 		MinTabIndex = index;
 	}
 }
