@@ -16,7 +16,6 @@ EventController m_EventController;
 
 public                   void        BehaviourStart(EventController eventController){
 m_EventController = eventController;
-Camera cam = CameraHelper.MainCam; 
 // Height over width; portrait screens give values above 1.
 float ratio = 1f * Screen.height/ Screen.width;
 

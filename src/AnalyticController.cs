@@ -284,9 +284,9 @@ private                 void            ClickLBGuestLogin(){
 private                 void            ClickLeaderboard(Mode mode, LBType type) {
     m_Param.Clear();
     m_Param["Mode"] = mode.ToString();
-    string okname = "LB " + type.ToString();
-    m_Analytic.PushEvent(okname, 1, m_Param);
-    Debug.Log(okname + ":" + mode.ToString());
+    string eventName = "LB " + type.ToString();
+    m_Analytic.PushEvent(eventName, 1, m_Param);
+    Debug.Log(eventName + ":" + mode.ToString());
 }//fed
 
 private                 void        TutDone() {

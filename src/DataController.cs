@@ -38,18 +38,18 @@ namespace DORLAVIA
 
                         var      levelList      = m_ListLevelData.levelStates;
                         
-                        int count = 0;
+                        int starCount = 0;
                         var amountLevelSolved = 0;
 
                         // Star count sums all levels. Levels solved is the highest index with any
                         // star plus one, so an unstarred gap before it is still counted.
                         for (int i = 0; i < levelList.Length; i++)
                         {
-                            count += levelList[i].Star;
+                            starCount += levelList[i].Star;
                             if (levelList[i].Star > 0) amountLevelSolved = i + 1;
                         }
 
-                        ServicesManager.Score().SetNewBestHighScore(count, m_LeaderBoardData.levelStar);
+                        ServicesManager.Score().SetNewBestHighScore(starCount, m_LeaderBoardData.levelStar);
                         ServicesManager.Score().SetNewBestHighScore(amountLevelSolved, m_LeaderBoardData.levelBest);
                     }
 

@@ -130,21 +130,19 @@ namespace DORLAVIA
 
 		private void ShowSpeedUp()
 		{
-			GameObject gameObject = PrefabHelper.CloneTransform(m_EffectConfig.SpeedUp);
-			TransformHelper.SetY(gameObject.transform, m_PlayArea.position.y);
-			ParticleAutoDestroy component = gameObject.GetComponent<ParticleAutoDestroy>();
-			component.StartRunning();
+			GameObject effectObj = PrefabHelper.CloneTransform(m_EffectConfig.SpeedUp);
+			TransformHelper.SetY(effectObj.transform, m_PlayArea.position.y);
+			effectObj.GetComponent<ParticleAutoDestroy>().StartRunning();
 		}
 
 		private void ShowLineDown()
 		{
-			GameObject gameObject = PrefabHelper.CloneTransform(m_EffectConfig.LineDown);
-			TransformHelper.SetX(gameObject.transform, GetStartPosX());
+			GameObject effectObj = PrefabHelper.CloneTransform(m_EffectConfig.LineDown);
+			TransformHelper.SetX(effectObj.transform, GetStartPosX());
 			// Line-down effect sits 2.6 units above the bottom wall; with the wall at y = -5 it
 			// appears at y = -2.4.
-			TransformHelper.SetY(gameObject.transform, m_BottomWall.transform.position.y + 2.6f);
-			ParticleAutoDestroy component = gameObject.GetComponent<ParticleAutoDestroy>();
-			component.StartRunning();
+			TransformHelper.SetY(effectObj.transform, m_BottomWall.transform.position.y + 2.6f);
+			effectObj.GetComponent<ParticleAutoDestroy>().StartRunning();
 		}
 
 		private void ShowWarning()
@@ -153,9 +151,9 @@ namespace DORLAVIA
 			// nothing.
 			if (!(m_Warning != null))
 			{
-				GameObject gameObject = PrefabHelper.CloneTransform(m_EffectConfig.WarningAlert);
-				TransformHelper.SetY(gameObject.transform, m_PlayArea.position.y);
-				m_Warning = gameObject.GetComponent<AlarmEffect>();
+				GameObject effectObj = PrefabHelper.CloneTransform(m_EffectConfig.WarningAlert);
+				TransformHelper.SetY(effectObj.transform, m_PlayArea.position.y);
+				m_Warning = effectObj.GetComponent<AlarmEffect>();
 				m_Warning.Play();
 			}
 		}
@@ -179,8 +177,8 @@ namespace DORLAVIA
 			// restarts them from the beginning without leftover particles.
 			if (m_AddBall == null)
 			{
-				GameObject gameObject = PrefabHelper.CloneTransform(m_EffectConfig.SkillAddBall);
-				m_AddBall = gameObject.GetComponent<ParticleSystem>();
+				GameObject effectObj = PrefabHelper.CloneTransform(m_EffectConfig.SkillAddBall);
+				m_AddBall = effectObj.GetComponent<ParticleSystem>();
 			}
 			TransformHelper.SetX(m_AddBall.gameObject.transform, GetStartPosX());
 			// Unlike the other skill effects, add-ball is repositioned on every call because the
@@ -195,9 +193,9 @@ namespace DORLAVIA
 		{
 			if (m_Lighting == null)
 			{
-				GameObject gameObject = PrefabHelper.CloneTransform(m_EffectConfig.SkillLighting);
-				TransformHelper.SetY(gameObject.transform, m_PlayArea.position.y);
-				m_Lighting = gameObject.GetComponent<ParticleSystem>();
+				GameObject effectObj = PrefabHelper.CloneTransform(m_EffectConfig.SkillLighting);
+				TransformHelper.SetY(effectObj.transform, m_PlayArea.position.y);
+				m_Lighting = effectObj.GetComponent<ParticleSystem>();
 			}
 			m_Lighting.Stop();
 			m_Lighting.Clear();
@@ -208,9 +206,9 @@ namespace DORLAVIA
 		{
 			if (m_Undo == null)
 			{
-				GameObject gameObject = PrefabHelper.CloneTransform(m_EffectConfig.SkillUndoShot);
-				TransformHelper.SetY(gameObject.transform, m_PlayArea.position.y);
-				m_Undo = gameObject.GetComponent<ParticleSystem>();
+				GameObject effectObj = PrefabHelper.CloneTransform(m_EffectConfig.SkillUndoShot);
+				TransformHelper.SetY(effectObj.transform, m_PlayArea.position.y);
+				m_Undo = effectObj.GetComponent<ParticleSystem>();
 			}
 			m_Undo.Stop();
 			m_Undo.Clear();
@@ -221,9 +219,9 @@ namespace DORLAVIA
 		{
 			if (m_Start == null)
 			{
-				GameObject gameObject = PrefabHelper.CloneTransform(m_EffectConfig.StartFx);
-				TransformHelper.SetY(gameObject.transform, m_PlayArea.position.y);
-				m_Start = gameObject.GetComponent<ParticleSystem>();
+				GameObject effectObj = PrefabHelper.CloneTransform(m_EffectConfig.StartFx);
+				TransformHelper.SetY(effectObj.transform, m_PlayArea.position.y);
+				m_Start = effectObj.GetComponent<ParticleSystem>();
 			}
 			m_Start.Stop();
 			m_Start.Clear();

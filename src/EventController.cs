@@ -23,8 +23,7 @@ namespace DORLAVIA
         void Start()
         {
             DOTween.Init(recycleAllByDefault: true, useSafeMode: false, LogBehaviour.ErrorsOnly);
-            var cam = Camera.main;
-            CameraHelper.SetMainCam(cam);
+            CameraHelper.SetMainCam(Camera.main);
             
             // UpdateStep is static and outlives this object, so each Start restarts the count at
             // zero.
@@ -37,10 +36,10 @@ namespace DORLAVIA
             {
                 // Listeners and behaviours are gathered in separate passes. A child that
                 // implements both interfaces appears in both lists.
-                var listenner = transform.GetChild(i).GetComponent<IEventListener>();
-                if (transform.GetChild(i).gameObject.activeInHierarchy && listenner != null)
+                var listener = transform.GetChild(i).GetComponent<IEventListener>();
+                if (transform.GetChild(i).gameObject.activeInHierarchy && listener != null)
                 {
-                    listeners.Add(listenner);
+                    listeners.Add(listener);
                     listenerGameObjects.Add(transform.GetChild(i).gameObject);
                 }
             }

@@ -49,8 +49,7 @@ namespace DORLAVIA
         {
             ScoreLevel = score;
             var level = levelsData.GetCurrent();
-            var star = levelsData.GetStarFromScore(level, score);
-            StarLevel = star;
+            StarLevel = levelsData.GetStarFromScore(level, score);
         }
 
         /// <summary>

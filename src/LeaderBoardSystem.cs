@@ -116,9 +116,9 @@ namespace DORLAVIA
             if (m_Mode == Mode.Level && m_UsersLevel != null)
             {
                 string userId = m_UsersLevel[idx];
-                Score2 socre = m_ScoresLevel[userId];
+                Score2 score = m_ScoresLevel[userId];
                 // For level mode, y is passed before x.
-                lbUser.SetDataLevel(idx + 1, m_UsersName[userId], socre.y, socre.x);
+                lbUser.SetDataLevel(idx + 1, m_UsersName[userId], score.y, score.x);
                 ShowFlag(userId, lbUser);
             }
         }

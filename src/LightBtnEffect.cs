@@ -23,11 +23,11 @@ namespace DORLAVIA
             m_ChildRT = transform.GetChild(0).GetComponent<RectTransform>();
             m_StartPos = m_ChildRT.anchoredPosition;
             float imgW = m_ChildRT.sizeDelta.x;
-            float parrentW = m_ParentRT.sizeDelta.x;
+            float parentW = m_ParentRT.sizeDelta.x;
             // Start and end sit one image width outside the parent's edges, so the shine enters
             // and leaves fully out of view, assuming a centered pivot.
-            m_StartPosX = -parrentW / 2 - imgW;
-            m_EndPosX = parrentW / 2 + imgW;
+            m_StartPosX = -parentW / 2 - imgW;
+            m_EndPosX = parentW / 2 + imgW;
             m_StartPos.x = m_StartPosX;
         }
 

@@ -77,15 +77,15 @@ namespace DORLAVIA
                 // with an 09:00 setting, the delay is 660 minutes.
                 var now = DateTime.Now;
                 var tomorrow = now.AddDays(1);
-                var d = new DateTime(tomorrow.Year, tomorrow.Month, tomorrow.Day, config.TimeStatic.hour, config.TimeStatic.min, 0);
-                delay = (int)(d - now).TotalMinutes;
+                var fireTime = new DateTime(tomorrow.Year, tomorrow.Month, tomorrow.Day, config.TimeStatic.hour, config.TimeStatic.min, 0);
+                delay = (int)(fireTime - now).TotalMinutes;
 
             }
 
             // Minutes are converted to milliseconds; 660 minutes gives 39,600,000. The
             // multiplication is done in int before it is widened to long.
-            long uNow = delay * 1000 * 60;
-            LocalNotification.SendNotification(id, uNow, config.Title, config.GetRandomMsg(), Color.white, haveSound, config.IsVibration, true, config.SmallIc, config.LargeIc, config.Sound, "default");
+            long delayMs = delay * 1000 * 60;
+            LocalNotification.SendNotification(id, delayMs, config.Title, config.GetRandomMsg(), Color.white, haveSound, config.IsVibration, true, config.SmallIc, config.LargeIc, config.Sound, "default");
         }
     }
 }

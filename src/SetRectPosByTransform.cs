@@ -39,9 +39,9 @@ namespace DORLAVIA {
 			if (target == null || topTarget == null || botTarget == null)
 				return;
 			Camera cam = m_Camera;
-			Vector2 tagetScreenPos, topTargetScreenPos, botTargetScreenPos;
-			tagetScreenPos = cam.WorldToScreenPoint (target.position);
-			RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent,tagetScreenPos, cam, out tagetScreenPos);
+			Vector2 targetScreenPos, topTargetScreenPos, botTargetScreenPos;
+			targetScreenPos = cam.WorldToScreenPoint (target.position);
+			RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent,targetScreenPos, cam, out targetScreenPos);
 
 			topTargetScreenPos = cam.WorldToScreenPoint (topTarget.position);
 			RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)rectT.parent,topTargetScreenPos, cam, out topTargetScreenPos);
@@ -52,9 +52,9 @@ namespace DORLAVIA {
 			// Screens with an aspect of at most 1.7888889 (height over width) get the panel nudged
 			// up 2.5 units.
 			if ((float)Screen.height/Screen.width <= 1.7888889f) {
-				tagetScreenPos.y += 2.5f;
+				targetScreenPos.y += 2.5f;
 			}
-			rectT.anchoredPosition = tagetScreenPos; 
+			rectT.anchoredPosition = targetScreenPos; 
 			rectT.localScale = new Vector3(1, 1, 1); 
 			Vector2 newSize = rectT.sizeDelta;
 			newSize.y = topTargetScreenPos.y - botTargetScreenPos.y - 4;

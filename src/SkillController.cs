@@ -162,14 +162,14 @@ namespace DORLAVIA
             for (int i = 0; i < this.m_UndoDisable.Length; i++)
             {
                 int idObj = disableIDs[i];
-                IsDisableComponent isDisableD = MapIsDisable.Get(idObj);
-                if (isDisableD.Value != this.m_UndoDisable[i])
+                IsDisableComponent isDisable = MapIsDisable.Get(idObj);
+                if (isDisable.Value != this.m_UndoDisable[i])
                 {
-                    isDisableD.Value = this.m_UndoDisable[i];
+                    isDisable.Value = this.m_UndoDisable[i];
                     // A restored obstacle becomes active again and is written back into the level
                     // grid at its stored row and converted column.
-                    MapIsActive.Get(idObj).Value = !isDisableD.Value;
-                    if(!isDisableD.Value)
+                    MapIsActive.Get(idObj).Value = !isDisable.Value;
+                    if(!isDisable.Value)
                     {
                         ObstacleComponent levelData = MapObstacle.Get(idObj);
                         int convertTrueColumn = LevelTable.ConvertTrueColumn(levelData.Col);
@@ -228,11 +228,11 @@ namespace DORLAVIA
 
             if (m_SkillData.IsAddBallsByPercent)
             {
-                int bonusBalls = m_BallData.NumberBalls + m_BallData.NumberBallsBonus + m_BallData.NumberBallsSkill;
+                int totalBalls = m_BallData.NumberBalls + m_BallData.NumberBallsBonus + m_BallData.NumberBallsSkill;
                 // Percent mode replaces the bonus, it does not add to it. For example, 20 balls
                 // with 0 bonus and 0.5 percent gives 10, and pressing again gives
                 // floor(30*0.5)=15.
-                m_BallData.NumberBallsSkill = Mathf.FloorToInt(bonusBalls * m_SkillData.AddBallsPercent);
+                m_BallData.NumberBallsSkill = Mathf.FloorToInt(totalBalls * m_SkillData.AddBallsPercent);
             }
             else
             {

@@ -94,10 +94,10 @@ namespace DORLAVIA
         /// </summary>
         public static Vector3 GetSizeGridsFit(Vector2 gridSize, int width, int height, float space)
         {
-            float widthRatio = (width * gridSize.x) + ((width - 1) * space * gridSize.x);
-            float heightRatio = (height * gridSize.y) + ((height - 1) * space * gridSize.y);
+            float totalWidth = (width * gridSize.x) + ((width - 1) * space * gridSize.x);
+            float totalHeight = (height * gridSize.y) + ((height - 1) * space * gridSize.y);
             
-            return new Vector3(widthRatio, heightRatio, 0);
+            return new Vector3(totalWidth, totalHeight, 0);
         }
 
         /// <summary>

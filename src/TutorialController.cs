@@ -84,15 +84,15 @@ namespace DORLAVIA
             Systems.Tutorial.controller = this;
 
             var cam = CameraHelper.MainCam;
-            Vector2 anchoPointNew;
+            Vector2 anchorPoint;
             // Maps the play area's world position to screen space, then into the local space of
             // m_DarkShoot's parent, so the mask lines up with the play area whatever the
             // resolution.
             var screenVector = cam.WorldToScreenPoint(m_PlayArea.position);
 
             RectTransformUtility.ScreenPointToLocalPointInRectangle(m_DarkShoot.parent as RectTransform, screenVector,
-                cam, out anchoPointNew);
-            m_DarkShoot.anchoredPosition = anchoPointNew;
+                cam, out anchorPoint);
+            m_DarkShoot.anchoredPosition = anchorPoint;
         }
 
 
@@ -159,17 +159,17 @@ namespace DORLAVIA
                 m_TweenTutHand = null;
             }
 
-            var vpConfig = m_TutorialHandConfig;
+            var handConfig = m_TutorialHandConfig;
 
             var seq = DOTween.Sequence();
 
             var pos = m_PlayArea.position;
-            pos.y += vpConfig.handPosY;
+            pos.y += handConfig.handPosY;
             var canvasPos = m_TutorialHand.WorldToCanvasPos(CameraHelper.MainCam, pos);
-            m_TutorialHand.localScale = vpConfig.scale1;
+            m_TutorialHand.localScale = handConfig.scale1;
 
             m_TutorialHand.rotation = Quaternion.identity;
-            TransformHelper.SetAnchorPosX(m_TutorialHand, vpConfig.x1);
+            TransformHelper.SetAnchorPosX(m_TutorialHand, handConfig.x1);
             // X comes from the config in canvas units, while Y follows the play area's world
             // position converted to the canvas.
             TransformHelper.SetAnchorPosY(m_TutorialHand, canvasPos.y);
@@ -177,10 +177,10 @@ namespace DORLAVIA
 
             m_RectTextTouchShoot.gameObject.SetActive(true);
             pos = m_PlayArea.position;
-            pos.y += vpConfig.textTouchPosY;
+            pos.y += handConfig.textTouchPosY;
             canvasPos = m_RectTextTouchShoot.WorldToCanvasPos(CameraHelper.MainCam, pos);
             // The text is centred between the two ends of the hand's swipe.
-            TransformHelper.SetAnchorPosX(m_RectTextTouchShoot, (vpConfig.x1 + vpConfig.x2) * 0.5f);
+            TransformHelper.SetAnchorPosX(m_RectTextTouchShoot, (handConfig.x1 + handConfig.x2) * 0.5f);
             TransformHelper.SetAnchorPosY(m_RectTextTouchShoot, canvasPos.y);
 
             m_TextTouchShoot = m_RectTextTouchShoot.gameObject.GetComponent<Text>();
@@ -189,9 +189,9 @@ namespace DORLAVIA
             ShowTextHand(false);
 
 
-            var tween1 = m_TutorialHand.DOScale(vpConfig.scale2, vpConfig.scaleTime).SetEase(vpConfig.scaleEase);
-            var tween2 = m_TutorialHand.DOAnchorPosX(vpConfig.x2, vpConfig.moveTime).SetEase(vpConfig.moveEase);
-            var tween3 = m_TutorialHand.DOAnchorPosX(vpConfig.x1, vpConfig.moveTime).SetEase(vpConfig.moveEase);
+            var tween1 = m_TutorialHand.DOScale(handConfig.scale2, handConfig.scaleTime).SetEase(handConfig.scaleEase);
+            var tween2 = m_TutorialHand.DOAnchorPosX(handConfig.x2, handConfig.moveTime).SetEase(handConfig.moveEase);
+            var tween3 = m_TutorialHand.DOAnchorPosX(handConfig.x1, handConfig.moveTime).SetEase(handConfig.moveEase);
 
             seq.Append(tween1);
             seq.Append(tween2);
@@ -203,8 +203,8 @@ namespace DORLAVIA
             // Every loop starts again from scale1 at x1, even if a step ended partway through.
             seq.OnStepComplete(() =>
             {
-                m_TutorialHand.localScale = vpConfig.scale1;
-                TransformHelper.SetAnchorPosX(m_TutorialHand, vpConfig.x1);
+                m_TutorialHand.localScale = handConfig.scale1;
+                TransformHelper.SetAnchorPosX(m_TutorialHand, handConfig.x1);
             });
 
             m_TweenTutHand = seq;

@@ -96,7 +96,7 @@ namespace DORLAVIA
 
             IsBoughtAnyIap = false;
 
-            RewardVideoCount = 5;
+            RewardVideoCount = REWARD_COUNT_MAX;
 
             LastTimeCheckReward = default(System.DateTime?);
             LastTimeCheckDaily = default(System.DateTime?);

@@ -12,7 +12,7 @@ namespace DORLAVIA
     public class WarningEffect : MonoBehaviour
     {
         GameObject m_WarningTriangles;
-        GameObject m_WaningBG;
+        GameObject m_WarningBG;
 
         RawImage[] m_TrianglesImg;
         RawImage m_BgImg;
@@ -40,9 +40,9 @@ namespace DORLAVIA
 
             // Expects child 0 to hold the triangle images and child 1 the background image.
             m_WarningTriangles = transform.GetChild(0).gameObject;
-            m_WaningBG = transform.GetChild(1).gameObject;
+            m_WarningBG = transform.GetChild(1).gameObject;
 
-            m_BgImg = m_WaningBG.GetComponent<RawImage>();
+            m_BgImg = m_WarningBG.GetComponent<RawImage>();
             m_TrianglesImg = new RawImage[m_WarningTriangles.transform.childCount];
 
             for (int i = 0; i < m_TrianglesImg.Length; i++)
