@@ -916,7 +916,6 @@ namespace DORLAVIA
                 {
                     // The shadow is expected on the second child of the prefab.
                     var shadowRenderer = obj.transform.GetChild(1).GetComponent<SpriteRenderer>();
-                    var norColor = spriteRenderer.color;
                     shadowRenderer.size = boxSize * (1 / boxScale);
                 }
 

@@ -703,7 +703,6 @@ namespace DORLAVIA
                     // Child 1 is the shadow renderer and is sized like the main sprite. Child 0 is
                     // the anchor for the hit point text.
                     SpriteRenderer shadowRenderer = item.transform.GetChild(1).GetComponent<SpriteRenderer>();
-                    Color tempColor2 = sprRenderer.color;
                     shadowRenderer.size = size * (1.0f / ratio);
 
                 }
@@ -1181,8 +1180,6 @@ namespace DORLAVIA
         private IEnumerator IE_LineDown()
         {
             WaitForSeconds waitMove = new WaitForSeconds(m_MoveDownEffect.Time +m_MoveDownEffect.TimeWaitDown);
-
-            int countLineDown = m_MinRow - 8;
 
             m_BallData.IsLockShoot = true;
             m_EventController.RaiseEvent(GameEvent.MULTI_LINE_DOWN, this);

@@ -651,7 +651,6 @@ namespace DORLAVIA
 				if (typeData.Shadow.IsContain)
 				{
 					SpriteRenderer shadowSpriteRenderer = obj.transform.GetChild (1).GetComponent<SpriteRenderer> ();
-					Color shadowColor = spriteRenderer.color;
 					shadowSpriteRenderer.size = boxSize;
 				}
 			}

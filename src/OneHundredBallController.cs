@@ -256,7 +256,6 @@ namespace DORLAVIA
         /// </summary>
         public void UpdateObstacle(GameObject obj, GameObject hpObj, GameObject laserV, GameObject laserH,GameObject exploseA, int row, int col)
         {
-            ObstacleData[] datas = m_LevelData.ObsData;
             // Throws if obj was not registered through SpawnObstacle, because the entry comes from
             // m_DictData.
             ObstacleData data = m_DictData[obj.GetInstanceID()];
@@ -368,7 +367,6 @@ namespace DORLAVIA
                     // Child index 1 is expected to be the shadow sprite, both here and in the
                     // shadow component below.
                     SpriteRenderer shadowRenderer = obj.transform.GetChild(1).GetComponent<SpriteRenderer>();
-                    Color c = sp.color;
                     shadowRenderer.size = size * (1 / minScale);
                 }
             }

@@ -291,7 +291,6 @@ namespace DORLAVIA
             float bigTabWidth = m_BigTabRect.rect.width;
             m_BigTabPos = new Vector2[m_TabNum];
             float posY = m_BigTabRect.anchoredPosition.y;
-            float parentScaleX = containerTransformWidth / m_TabNum;
             for (int i = 0; i < m_TabNum; i++)
             {
                 m_BigTabPos[i] = new Vector2(-containerTransformWidth/2 + bigTabWidth/2 + i*smallTabRectWidth, posY);
@@ -416,7 +415,6 @@ namespace DORLAVIA
 
         void FixCanvasScaler(GameObject canvasObj)
         {
-            RectTransform rect = canvasObj.GetComponent<RectTransform>();
             CanvasScaler scaler = canvasObj.GetComponent<CanvasScaler>();
             scaler.matchWidthOrHeight = 0.83f;
         }
